@@ -211,7 +211,7 @@ WHERE   p.VacancyStatus = 'V'
             DbParameter[] param1 = new DbParameter[] { };
             DbParameter[] outputParams = new DbParameter[] { };
             DbAccess dbAccess1 = new DbAccess(sourceSection.DatabaseType, sourceSection.Server, sourceSection.Database, sourceSection.User, sourceSection.Password);
-            string queryWhere = database.ConstructSQLQueryWhereClause(ltFilterData, out param1);
+            string queryWhere = database.ConstructSQLQueryWhereClause(ltFilterData, ref param1);
 
            
             query_select.Append(query_sel_st);
@@ -260,7 +260,7 @@ WHERE   p.VacancyStatus = 'V'
             DbParameter[] param1 = new DbParameter[] { };
             DbParameter[] outputParams = new DbParameter[] { };
             DbAccess dbAccess1 = new DbAccess(sourceSection.DatabaseType, sourceSection.Server, sourceSection.Database, sourceSection.User, sourceSection.Password);
-            string queryWhere = database.ConstructSQLQueryWhereClause(ltFilterData, out param1);
+            string queryWhere = database.ConstructSQLQueryWhereClause(ltFilterData, ref param1);
 
            
             query_select.Append(query_sel_st);
@@ -485,11 +485,6 @@ WHERE   p.VacancyStatus = 'V'
             result.Add("EmployeeID", paraSplit[1]);
             lstReturn.Add(result);
             return lstReturn;
-        }
-
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? value : value.Replace("'", "''");
         }
 
 

@@ -10,11 +10,6 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
 {
     public partial class LoadDataSet
     {
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? value : value.Replace("'", "''");
-        }
-
         public List<Dictionary<string, object>> PDSBNMEDCLAIMSTATUSRESULT(string _params)
         {
             List<Dictionary<string, object>> Result = new List<Dictionary<string, object>> ();

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Configuration;
 
-using SoldeVex.PriveBex.Data.Access.Utils;
 using SoldeVex.PriveBex.Business.AuthorizationObject;
 using SoldeVex.PriveBex.Data.Core;
 using SoldeVex.PriveBex.Core.Util;
@@ -15,7 +14,6 @@ using SoldeVex.PriveBex.Core.Application.Message;
 
 using SoldeVex.PriveBex.Data.Access;
 using mca = SoldeVex.PriveBex.Core.Application;
-using mce = SoldeVex.PriveBex.Core.Exceptions;
 using SoldeVex.PriveBex.Service.Data.Contract;
 using SoldeVex.PriveBex.Implementation.TM.Validation;
 #endregion

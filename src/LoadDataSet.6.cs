@@ -418,7 +418,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             List<WhereClause> _lstWhereClause = DictionaryData.Instance.GetWhereClauseByString(_params);
 
             mysqlparam.Append(mysql0 + mysql);
-            mylist = mycustomdb.ExecuteToDictionary(param, out outputParam, mysqlparam.ToString(), out msg);
+            mylist = mycustomdb.ExecuteToDictionary(param, ref outputParam, mysqlparam.ToString(), ref msg);
             return mylist;
         }
 

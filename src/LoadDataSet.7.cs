@@ -12,18 +12,8 @@ using System.Text;
 
 namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
 {
-    public class LoadDataSet
+    public partial class LoadDataSet
     {
-        public static LoadDataSet Instance
-        {
-            get { return new LoadDataSet(); }
-        }
-
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-        
         public IEnumerable<Dictionary<string, object>> PDSGENERATEMASSUSER(string _params)
         {
             IDatabase db = DatabaseFactory.Create();

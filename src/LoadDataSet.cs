@@ -8,6 +8,8 @@ using SoldeVex.PriveBex.Core.Util;
 
 namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
     public partial class LoadDataSet {
+        private static LoadDataSet instance;
+
         /// <summary>
         /// The instance is created lazily without a lock. Two threads arriving at the same time may
         /// each create one, which is harmless only while the class holds no state of its own.

@@ -1,0 +1,13 @@
+using System.Configuration;
+
+namespace SoldeVex.PriveBex.Data.Access
+{
+    public static class DatabaseFactory
+    {
+        public static IDatabase Create()
+        {
+            DataConfigSection config = ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
+            return new DbAccess(config.DatabaseType, config.Server, config.Database, config.User, config.Password);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SoldeVex.PriveBex.Service.Data.Contract.Workflow
+{
+    public class WfUserLogin
+    {
+        public string emp_id { get; set; }
+    }
+}
