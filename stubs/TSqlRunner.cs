@@ -228,6 +228,17 @@ namespace StandIns
             return variable;
         }
 
+        private bool HasColumn(string table, string column)
+        {
+            using (SqliteCommand command = connection.CreateCommand())
+            {
+                command.CommandText = "SELECT COUNT(*) FROM pragma_table_info(@table) WHERE name = @column COLLATE NOCASE";
+                command.Parameters.AddWithValue("@table", table);
+                command.Parameters.AddWithValue("@column", column);
+                return Convert.ToInt32(command.ExecuteScalar()) > 0;
+            }
+        }
+
         private void NonQuery(string sql)
         {
             using (SqliteCommand command = connection.CreateCommand())
@@ -481,6 +492,51 @@ namespace StandIns
                 if (variable is VariableReference && (literal is IntegerLiteral || literal is NumericLiteral)
                     && runner.variables.TryGetValue(((VariableReference)variable).Name.TrimStart('@'), out value) && value.IsText)
                     Replace(literal, () => "'" + ((Literal)literal).Value + "'");
+            }
+
+            /// <summary>
+            /// An unqualified column in an ON clause belongs to the one table joined so far that has it,
+            /// as SQL Server resolves it; SQLite would look through every table of the FROM clause.
+            /// </summary>
+            public override void Visit(QualifiedJoin node)
+            {
+                List<NamedTableReference> scope = new List<NamedTableReference>();
+                Collect(node, scope);
+                foreach (ColumnReferenceExpression column in Columns(node.SearchCondition))
+                {
+                    string name = column.MultiPartIdentifier.Identifiers[0].Value;
+                    List<NamedTableReference> owners = scope.Where(t => runner.HasColumn(t.SchemaObject.BaseIdentifier.Value, name)).ToList();
+                    if (owners.Count == 1)
+                        Replace(column, () => (owners[0].Alias ?? owners[0].SchemaObject.BaseIdentifier).Value + "." + Emit(column));
+                }
+            }
+
+            private static void Collect(TableReference table, List<NamedTableReference> scope)
+            {
+                if (table is NamedTableReference)
+                    scope.Add((NamedTableReference)table);
+                else if (table is JoinTableReference)
+                {
+                    Collect(((JoinTableReference)table).FirstTableReference, scope);
+                    Collect(((JoinTableReference)table).SecondTableReference, scope);
+                }
+            }
+
+            private static IEnumerable<ColumnReferenceExpression> Columns(TSqlFragment condition)
+            {
+                ColumnCollector collector = new ColumnCollector();
+                condition.Accept(collector);
+                return collector.Columns.Where(c => c.ColumnType == ColumnType.Regular && c.MultiPartIdentifier.Count == 1);
+            }
+
+            private sealed class ColumnCollector : TSqlFragmentVisitor
+            {
+                public readonly List<ColumnReferenceExpression> Columns = new List<ColumnReferenceExpression>();
+
+                public override void Visit(ColumnReferenceExpression node)
+                {
+                    Columns.Add(node);
+                }
             }
 
             public override void Visit(SqlDataTypeReference node)
