@@ -228,13 +228,14 @@ namespace StandIns
             return variable;
         }
 
-        private bool HasColumn(string table, string column)
+        private bool HasColumn(string table, string column, string typePattern = "%")
         {
             using (SqliteCommand command = connection.CreateCommand())
             {
-                command.CommandText = "SELECT COUNT(*) FROM pragma_table_info(@table) WHERE name = @column COLLATE NOCASE";
+                command.CommandText = "SELECT COUNT(*) FROM pragma_table_info(@table) WHERE name = @column COLLATE NOCASE AND type LIKE @type";
                 command.Parameters.AddWithValue("@table", table);
                 command.Parameters.AddWithValue("@column", column);
+                command.Parameters.AddWithValue("@type", typePattern);
                 return Convert.ToInt32(command.ExecuteScalar()) > 0;
             }
         }
@@ -451,6 +452,54 @@ namespace StandIns
                 if (top != null)
                     Replace(node, () => Emit(node.FirstTokenIndex, top.FirstTokenIndex - 1) + Emit(top.LastTokenIndex + 1, node.LastTokenIndex)
                         + " LIMIT " + Emit(top.Expression));
+                if (node.OrderByClause != null)
+                    OrderBySelectedColumns(node);
+                if (node.FromClause != null)
+                    DecimalAggregates(node);
+            }
+
+            /// <summary>
+            /// A selected SUM, MIN or MAX of a DECIMAL column is DECIMAL, as on SQL Server; SQLite gives an
+            /// integer when the values are whole.
+            /// </summary>
+            private void DecimalAggregates(QuerySpecification node)
+            {
+                List<NamedTableReference> scope = new List<NamedTableReference>();
+                foreach (TableReference table in node.FromClause.TableReferences)
+                    Collect(table, scope);
+                foreach (SelectScalarExpression element in node.SelectElements.OfType<SelectScalarExpression>())
+                {
+                    FunctionCall call = element.Expression as FunctionCall;
+                    if (call == null || call.Parameters.Count != 1 || !(call.Parameters[0] is ColumnReferenceExpression)
+                        || !new[] { "SUM", "MIN", "MAX" }.Contains(call.FunctionName.Value.ToUpperInvariant()))
+                        continue;
+                    IList<Identifier> parts = ((ColumnReferenceExpression)call.Parameters[0]).MultiPartIdentifier.Identifiers;
+                    if (scope.Any(t => (parts.Count == 1 || parts[parts.Count - 2].Value.Equals((t.Alias ?? t.SchemaObject.BaseIdentifier).Value, StringComparison.OrdinalIgnoreCase))
+                        && runner.HasColumn(t.SchemaObject.BaseIdentifier.Value, parts.Last().Value, "DEC%")))
+                        Replace(call, () => "CAST(" + Emit(call) + " AS REAL)");
+                }
+            }
+
+            /// <summary>
+            /// An unqualified ORDER BY name that a selected column such as m42.EmployeeID carries binds to that column,
+            /// as on SQL Server; SQLite would look through every table of the FROM clause.
+            /// </summary>
+            private void OrderBySelectedColumns(QuerySpecification node)
+            {
+                foreach (ExpressionWithSortOrder sort in node.OrderByClause.OrderByElements)
+                {
+                    ColumnReferenceExpression column = sort.Expression as ColumnReferenceExpression;
+                    if (column == null || column.ColumnType != ColumnType.Regular || column.MultiPartIdentifier.Count != 1)
+                        continue;
+                    string name = column.MultiPartIdentifier.Identifiers[0].Value;
+                    List<ColumnReferenceExpression> selected = node.SelectElements.OfType<SelectScalarExpression>()
+                        .Where(e => e.ColumnName == null && e.Expression is ColumnReferenceExpression)
+                        .Select(e => (ColumnReferenceExpression)e.Expression)
+                        .Where(c => c.MultiPartIdentifier.Count > 1 && c.MultiPartIdentifier.Identifiers.Last().Value.Equals(name, StringComparison.OrdinalIgnoreCase))
+                        .ToList();
+                    if (selected.Count == 1)
+                        Replace(column, () => Emit(selected[0]));
+                }
             }
 
             public override void Visit(InsertSpecification node)
