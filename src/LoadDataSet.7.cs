@@ -75,7 +75,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                     var Role = GetData.Instance.GetStoreAuth("PCUSTROLEID", "", splitParam[4], splitParam[5]);
                     foreach (var item in result.AsEnumerable())
                     {
-                         var list = Role.AsParallel().Where(p => p.Values.Contains(item["Value1"].ToString())).ToList();
+                         var list = Role.AsParallel().Where(p => p.Values.Contains(item["Value2"].ToString())).ToList();
                         if (list.Count() > 0)
                         {
                             if (cc == 0)
@@ -158,7 +158,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                     {
                         foreach (var item in resultProfile.AsEnumerable())
                         {
-                            var list = getModelProfile.AsParallel().Where(p => p.Values.Contains(item["Value1"].ToString())).ToList();
+                            var list = getModelProfile.AsParallel().Where(p => p.Values.Contains(item["Value2"].ToString())).ToList();
                             if (list.Count() > 0)
                             {
                                 if (cd == 0)

@@ -15,14 +15,14 @@ namespace BackEnd.Tests
         }
 
         [Fact]
-        public void PDSGENERATEMASSUSER_lists_the_authorised_employees_without_a_user()
+        public void PDSGENERATEMASSUSER_lists_the_authorised_employees_without_a_user_with_granted_role_and_profile()
         {
             var rows = LoadDataSet.Instance.PDSGENERATEMASSUSER(AllCompanies).ToList();
 
             Assert.Equal(new[] { "30000011", "30000013" }, EmployeeIDs(rows));
             var row = rows.Single(r => (string)r["EmployeeID"] == "30000011");
-            Assert.Equal(new object[] { "30000011HR", "Eka Tiga", "3UT", "Secret3", "u3admin", "0" },
-                new[] { row["UserName"], row["FullName"], row["UserType"], row["Password"], row["ChangeBy"], row["Active"] });
+            Assert.Equal(new object[] { "30000011HR", "Eka Tiga", "3UT", "3RG", "3PF", "Secret3", "u3admin", "0" },
+                new[] { row["UserName"], row["FullName"], row["UserType"], row["Roles"], row["Profile"], row["Password"], row["ChangeBy"], row["Active"] });
         }
 
         [Fact]
