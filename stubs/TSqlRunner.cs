@@ -19,6 +19,8 @@ namespace StandIns
     public sealed class TSqlRunner
     {
         private static int tableCounter;
+        private static readonly SqlDataTypeOption[] TextTypes = { SqlDataTypeOption.Char, SqlDataTypeOption.VarChar, SqlDataTypeOption.NChar,
+            SqlDataTypeOption.NVarChar, SqlDataTypeOption.Text, SqlDataTypeOption.NText };
 
         private readonly SqliteConnection connection;
         private readonly Dictionary<string, Variable> variables = new Dictionary<string, Variable>(StringComparer.OrdinalIgnoreCase);
@@ -55,9 +57,14 @@ namespace StandIns
             }
             finally
             {
-                foreach (string table in tableVariables.Values)
-                    NonQuery("DROP TABLE temp." + table);
+                DropTableVariables();
             }
+        }
+
+        private void DropTableVariables()
+        {
+            foreach (string table in tableVariables.Values)
+                NonQuery("DROP TABLE temp." + table);
         }
 
         private static TSqlScript Parse(string sql)
@@ -114,7 +121,7 @@ namespace StandIns
         {
             SqlDataTypeReference sqlType = type as SqlDataTypeReference;
             Variable variable = new Variable();
-            if (sqlType != null && new[] { SqlDataTypeOption.Char, SqlDataTypeOption.VarChar, SqlDataTypeOption.NChar, SqlDataTypeOption.NVarChar }.Contains(sqlType.SqlDataTypeOption))
+            if (sqlType != null && TextTypes.Contains(sqlType.SqlDataTypeOption))
             {
                 variable.IsText = true;
                 variable.Length = sqlType.Parameters.Count == 0 ? 1 : sqlType.Parameters[0] is MaxLiteral ? -1 : int.Parse(sqlType.Parameters[0].Value);
@@ -194,8 +201,7 @@ namespace StandIns
             }
             finally
             {
-                foreach (string table in inner.tableVariables.Values)
-                    NonQuery("DROP TABLE temp." + table);
+                inner.DropTableVariables();
             }
             RecordsAffected += inner.RecordsAffected;
         }
@@ -598,7 +604,7 @@ namespace StandIns
             public override void Visit(ColumnDefinition node)
             {
                 SqlDataTypeReference type = node.DataType as SqlDataTypeReference;
-                if (type != null && new[] { SqlDataTypeOption.Char, SqlDataTypeOption.VarChar, SqlDataTypeOption.NChar, SqlDataTypeOption.NVarChar, SqlDataTypeOption.Text, SqlDataTypeOption.NText }.Contains(type.SqlDataTypeOption))
+                if (type != null && TextTypes.Contains(type.SqlDataTypeOption))
                     Replace(node, () => Emit(node) + " COLLATE NOCASE");
             }
         }
