@@ -1014,12 +1014,13 @@ BEGIN
             tr.TaxAmount AS MT,
             tr.EmployeeID
     FROM    dbo.PHRPYTR0300 AS tr
+            -- Each employee's latest records that start by the month's last day ('31' bounds every month).
             INNER JOIN dbo.PHRPA0001 AS pa1 ON pa1.EmployeeID = tr.EmployeeID
-                                               AND pa1.StartDate <= @Period + '01'
-                                               AND pa1.EndDate >= @Period + '01'
+                                               AND pa1.StartDate = (SELECT MAX(x.StartDate) FROM dbo.PHRPA0001 AS x
+                                                                    WHERE x.EmployeeID = tr.EmployeeID AND x.StartDate <= @Period + '31')
             INNER JOIN dbo.PHRPA0002 AS pa2 ON pa2.EmployeeID = tr.EmployeeID
-                                               AND pa2.StartDate <= @Period + '01'
-                                               AND pa2.EndDate >= @Period + '01'
+                                               AND pa2.StartDate = (SELECT MAX(x.StartDate) FROM dbo.PHRPA0002 AS x
+                                                                    WHERE x.EmployeeID = tr.EmployeeID AND x.StartDate <= @Period + '31')
     WHERE   tr.Period = @Period
             AND (@CompanyID = '' OR pa2.CompanyID = @CompanyID)
             AND (@PayrollGroup = '' OR pa2.PayrollGroup = @PayrollGroup)
@@ -1050,12 +1051,13 @@ BEGIN
             SUM(tr.TaxAmount) AS MT,
             tr.EmployeeID
     FROM    dbo.PHRPYTR0300 AS tr
+            -- Each employee's latest records that start by the year's last day.
             INNER JOIN dbo.PHRPA0001 AS pa1 ON pa1.EmployeeID = tr.EmployeeID
-                                               AND pa1.StartDate <= @Year + '1231'
-                                               AND pa1.EndDate >= @Year + '1231'
+                                               AND pa1.StartDate = (SELECT MAX(x.StartDate) FROM dbo.PHRPA0001 AS x
+                                                                    WHERE x.EmployeeID = tr.EmployeeID AND x.StartDate <= @Year + '1231')
             INNER JOIN dbo.PHRPA0002 AS pa2 ON pa2.EmployeeID = tr.EmployeeID
-                                               AND pa2.StartDate <= @Year + '1231'
-                                               AND pa2.EndDate >= @Year + '1231'
+                                               AND pa2.StartDate = (SELECT MAX(x.StartDate) FROM dbo.PHRPA0002 AS x
+                                                                    WHERE x.EmployeeID = tr.EmployeeID AND x.StartDate <= @Year + '1231')
     WHERE   LEFT(tr.Period, 4) = @Year
             AND (@CompanyID = '' OR pa2.CompanyID = @CompanyID)
             AND (@TaxOffice = '' OR tr.TaxOffice = @TaxOffice)

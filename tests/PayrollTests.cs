@@ -43,8 +43,19 @@ namespace BackEnd.Tests
         [Fact]
         public void SPT_reports_do_not_filter_on_empty_parameters()
         {
-            Assert.Equal("30000031 30000032", EmployeeIDs(LoadDataSet.Instance.PDSPYCSVSPT(",202611,,,")));
-            Assert.Equal("30000031 30000032", EmployeeIDs(LoadDataSet.Instance.PDSPYCSVSPTYEAR(",2026,,,,,")));
+            Assert.Equal("30000031 30000032 30000035", EmployeeIDs(LoadDataSet.Instance.PDSPYCSVSPT(",202611,,,")));
+            Assert.Equal("30000031 30000032 30000035 30000036", EmployeeIDs(LoadDataSet.Instance.PDSPYCSVSPTYEAR(",2026,,,,,")));
+        }
+
+        [Fact]
+        public void SPT_reports_take_the_latest_records_of_hires_and_leavers_within_the_period()
+        {
+            var hire = LoadDataSet.Instance.PDSPYCSVSPT("C33,202611,,,").Single();
+            var year = LoadDataSet.Instance.PDSPYCSVSPTYEAR("C33,2026,,,,,");
+            var leaver = year.Single(r => (string)r["EmployeeID"] == "30000036");
+
+            Assert.Equal(new object[] { "30000035", "Kiki Tiga", "30000035 30000036", "Lina Tiga", 1400m, 35m },
+                new[] { hire["EmployeeID"], hire["emp_name"], EmployeeIDs(year), leaver["emp_name"], leaver["TGI"], leaver["MT"] });
         }
 
         [Theory]
