@@ -1,6 +1,6 @@
 // The host's part for a try from the command line: loads a data set by name, as the product's data
 // service does, and prints each row it returns as one line of JSON.
-//   dotnet run --project example -- PDSTMABSENTYPE 00000001
+//   dotnet run --project example -- PDSTMABSENTYPE 10000001
 using System;
 using System.Collections.Generic;
 using System.Data.Common;

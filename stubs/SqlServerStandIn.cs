@@ -20,16 +20,6 @@ namespace StandIns
         {
             return new StandInConnection();
         }
-
-        public override DbCommand CreateCommand()
-        {
-            return new StandInCommand();
-        }
-
-        public override System.Data.Common.DbParameter CreateParameter()
-        {
-            return new SqliteParameter();
-        }
     }
 
     public sealed class StandInConnection : DbConnection

@@ -185,13 +185,11 @@ namespace StandIns
             TSqlScript parsed = Parse((string)script);
             ProcedureStatementBody body = (ProcedureStatementBody)parsed.Batches[0].Statements[0];
             TSqlRunner inner = new TSqlRunner(connection) { Results = Results, tokens = parsed.ScriptTokenStream };
-            for (int i = 0; i < body.Parameters.Count; i++)
+            foreach (ProcedureParameter declared in body.Parameters)
             {
-                ProcedureParameter declared = body.Parameters[i];
                 ExecuteParameter given = procedure.Parameters.FirstOrDefault(p => p.Variable != null
-                    && string.Equals(p.Variable.Name, declared.VariableName.Value, StringComparison.OrdinalIgnoreCase))
-                    ?? (i < procedure.Parameters.Count && procedure.Parameters[i].Variable == null ? procedure.Parameters[i] : null);
-                object value = given != null ? Evaluate(given.ParameterValue) : declared.Value != null ? inner.Evaluate(declared.Value) : DBNull.Value;
+                    && string.Equals(p.Variable.Name, declared.VariableName.Value, StringComparison.OrdinalIgnoreCase));
+                object value = given != null ? Evaluate(given.ParameterValue) : DBNull.Value;
                 inner.Declare(declared.VariableName.Value, declared.DataType, value);
             }
             try
@@ -290,9 +288,9 @@ namespace StandIns
             string type = reader.GetDataTypeName(i).ToUpperInvariant();
             if (type.Contains("CHAR") || type.Contains("TEXT"))
                 return Convert.ToString(value, CultureInfo.InvariantCulture);
-            if (type.Contains("DEC") || type.Contains("NUMERIC") || type.Contains("REAL") || type.Contains("MONEY"))
+            if (type.Contains("DEC") || type.Contains("REAL"))
                 return value is string ? value : Convert.ToDecimal(value, CultureInfo.InvariantCulture);
-            if (value is long && (long)value >= int.MinValue && (long)value <= int.MaxValue && !type.Contains("BIGINT"))
+            if (value is long && (long)value >= int.MinValue && (long)value <= int.MaxValue)
                 return (int)(long)value;
             return value;
         }
@@ -334,17 +332,12 @@ namespace StandIns
             return Convert.ToDouble(a, CultureInfo.InvariantCulture) + Convert.ToDouble(b, CultureInfo.InvariantCulture);
         }
 
+        /// <summary>DATEDIFF in years (yy), the one part the project uses.</summary>
         private static object DateDiff(string part, object start, object end)
         {
             if (IsNull(start) || IsNull(end))
                 return null;
-            DateTime a = ToDate(start), b = ToDate(end);
-            switch (part.ToLowerInvariant())
-            {
-                case "yy": case "yyyy": case "year": return b.Year - a.Year;
-                case "mm": case "m": case "month": return (b.Year - a.Year) * 12 + b.Month - a.Month;
-                default: return (b.Date - a.Date).Days;
-            }
+            return ToDate(end).Year - ToDate(start).Year;
         }
 
         private static DateTime ToDate(object value)
@@ -433,8 +426,6 @@ namespace StandIns
                     else if (token.TokenType == TSqlTokenType.With && next >= 0 && tokens[next].TokenType == TSqlTokenType.LeftParenthesis
                         && NextToken(next, last) >= 0 && tokens[NextToken(next, last)].Text.Equals("NOLOCK", StringComparison.OrdinalIgnoreCase))
                         i = NextToken(NextToken(next, last), last);
-                    else if (token.TokenType == TSqlTokenType.UnicodeStringLiteral)
-                        sql.Append(token.Text.Substring(1));
                     else
                         sql.Append(token.Text);
                 }
@@ -465,7 +456,7 @@ namespace StandIns
             }
 
             /// <summary>
-            /// A selected SUM, MIN or MAX of a DECIMAL column is DECIMAL, as on SQL Server; SQLite gives an
+            /// A selected SUM of a DECIMAL column is DECIMAL, as on SQL Server; SQLite gives an
             /// integer when the values are whole.
             /// </summary>
             private void DecimalAggregates(QuerySpecification node)
@@ -477,7 +468,7 @@ namespace StandIns
                 {
                     FunctionCall call = element.Expression as FunctionCall;
                     if (call == null || call.Parameters.Count != 1 || !(call.Parameters[0] is ColumnReferenceExpression)
-                        || !new[] { "SUM", "MIN", "MAX" }.Contains(call.FunctionName.Value.ToUpperInvariant()))
+                        || !call.FunctionName.Value.Equals("SUM", StringComparison.OrdinalIgnoreCase))
                         continue;
                     IList<Identifier> parts = ((ColumnReferenceExpression)call.Parameters[0]).MultiPartIdentifier.Identifiers;
                     if (scope.Any(t => (parts.Count == 1 || parts[parts.Count - 2].Value.Equals((t.Alias ?? t.SchemaObject.BaseIdentifier).Value, StringComparison.OrdinalIgnoreCase))

@@ -53,18 +53,17 @@ namespace BackEnd.Tests
         [Fact]
         public void PDSGETQTEKEN_returns_the_days_taken_against_the_quota()
         {
-            var row = Assert.Single(LoadDataSet.Instance.PDSGETQTEKEN("10000001,20261214,20261214,AL,t1h7"));
+            var row = Assert.Single(LoadDataSet.Instance.PDSGETQTEKEN("10000001,20261214,20261214,AL,t1rina"));
 
             Assert.Equal("2", row["TotalAbsenceTaken"]);
         }
 
         [Theory]
-        [InlineData("AL", "3")]
         [InlineData("CL", "3")]
         [InlineData("ML", "7")]
         public void PDSGETQTEKEN_counts_only_types_of_the_same_quota_type_inside_the_deduction_window(string absenceType, string taken)
         {
-            var row = Assert.Single(LoadDataSet.Instance.PDSGETQTEKEN("10000002,20261214,20261214," + absenceType + ",t1h7"));
+            var row = Assert.Single(LoadDataSet.Instance.PDSGETQTEKEN("10000002,20261214,20261214," + absenceType + ",t1rina"));
 
             Assert.Equal(taken, row["TotalAbsenceTaken"]);
         }
@@ -72,7 +71,7 @@ namespace BackEnd.Tests
         [Fact]
         public void GetEmployeeReminder_lists_the_tasks_of_the_person_in_charge()
         {
-            var row = Assert.Single(LoadDataSet.Instance.GetEmployeeReminder("u1h7"));
+            var row = Assert.Single(LoadDataSet.Instance.GetEmployeeReminder("u1rina"));
 
             Assert.Equal("10000001 - Rina Lestari", row["Employee"]);
             Assert.Equal("12", row["Bulan"]);

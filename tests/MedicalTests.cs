@@ -73,7 +73,7 @@ namespace BackEnd.Tests
         {
             var row = Assert.Single(LoadDataSet.Instance.PDSBNMEDTREATCOVER("10000001,20261214,TIN,F02"));
 
-            Assert.Equal("C1H7", row["CompanyID"]);
+            Assert.Equal("C1A", row["CompanyID"]);
             Assert.Equal("K02", row["CostType"]);
         }
 
@@ -82,7 +82,7 @@ namespace BackEnd.Tests
         [InlineData("10000002,10000003", "10000002:20260115,10000003:20260101")]
         public void PDSBNMEDCLAIMSTATUSRESULT_lists_the_claims_of_the_status_for_the_selected_employees(string employees, string claims)
         {
-            var rows = LoadDataSet.Instance.PDSBNMEDCLAIMSTATUSRESULT("20260101,20261231,MS2,C1H7,," + employees + ",,,,");
+            var rows = LoadDataSet.Instance.PDSBNMEDCLAIMSTATUSRESULT("20260101,20261231,MS2,C1A,," + employees + ",,,,");
 
             Assert.Equal(claims, string.Join(",", rows.Select(r => r["EmployeeID"] + ":" + r["StartDate"])));
         }
@@ -90,7 +90,7 @@ namespace BackEnd.Tests
         [Fact]
         public void PDSBNMEDCLAIMSTATUSRESULTOLD_lists_the_claims_with_their_descriptions()
         {
-            var row = Assert.Single(LoadDataSet.Instance.PDSBNMEDCLAIMSTATUSRESULTOLD("20260101,20260131,MS2,C1H7,,,,,,,"));
+            var row = Assert.Single(LoadDataSet.Instance.PDSBNMEDCLAIMSTATUSRESULTOLD("20260101,20260131,MS2,C1A,,,,,,,"));
 
             Assert.Equal("10000003", row["EmployeeID"]);
             Assert.Equal("Approved", row["MedicalClaimStatusDesc"]);

@@ -208,7 +208,7 @@ namespace BackEnd.Tests
         [Fact]
         public void SendMail_mails_the_applicant_the_status_message()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "h9-mail-" + System.Guid.NewGuid());
+            string folder = Path.Combine(Path.GetTempPath(), "mail-" + System.Guid.NewGuid());
             TcpListener listener = StandIns.SmtpStandIn.Start(0, folder);
             try
             {

@@ -9,10 +9,11 @@ namespace BackEnd.Tests
 {
     public class TrainingTests : DatabaseTest
     {
-        private static Dictionary<string, object> Row(string sql)
+        private static Dictionary<string, object> Row(string sql, params DbParameter[] parameters)
         {
+            DbParameter[] output = new DbParameter[0];
             string msg = "";
-            return DatabaseFactory.Create().GetDataDictionaryByQuery(sql, ref msg).Single();
+            return ((DbAccess)DatabaseFactory.Create()).ExecuteToDictionary(parameters, ref output, sql, ref msg).Single();
         }
 
         [Fact]
@@ -86,8 +87,9 @@ namespace BackEnd.Tests
 
             Assert.Equal((decimal)score, row["NilaiUjian"]);
             Assert.Equal(result, row["HasiliUjian"]);
-            Assert.Equal(0, Convert.ToInt32(Row(string.Format("SELECT COUNT(*) n FROM PHRTRQUESBANK WHERE CreateBy = 'u2ann' AND Course = '{0}'", course))["n"]));
-            var tm = Row(string.Format("SELECT Status, TimeStart, Score FROM PHRTRTIMER WHERE ID = '{0}'", timer));
+            Assert.Equal(0, Convert.ToInt32(Row("SELECT COUNT(*) n FROM PHRTRQUESBANK WHERE CreateBy = 'u2ann' AND Course = @course",
+                new DbParameter { Name = "@course", Value = course })["n"]));
+            var tm = Row("SELECT Status, TimeStart, Score FROM PHRTRTIMER WHERE ID = @timer", new DbParameter { Name = "@timer", Value = timer });
             Assert.Equal(new object[] { "F", "20250101080000", (decimal)score }, new[] { tm["Status"], tm["TimeStart"], tm["Score"] });
             Assert.Equal(7, Row("SELECT LastSequence FROM PHRELERLOG WHERE EmployeeID = '20000011'")["LastSequence"]);
             var booking = Row("SELECT * FROM PHROM0036 WHERE EmployeeID = '20000011'");

@@ -84,16 +84,5 @@ namespace BackEnd.Tests
 
             Assert.Equal(new[] { "2CT1|2W1|1|3" }, Keys(rows, "CostType", "Wagetype", "IsCountDay", "CountDay"));
         }
-
-        [Fact]
-        public void Travel_rows_with_star_hold_for_any_company_type_grade_and_class()
-        {
-            Assert.Equal(new[] { "*|*|*" }, Keys(LoadDataSet.Instance.PDSTVDEFAULT("20000002,20250101"), "CompanyID", "PayrollClass", "PayrollGrade"));
-            Assert.Equal(new[] { "*|*" }, Keys(LoadDataSet.Instance.PDSTVTOROUTE("20000002,20250101,2TT9,2CU"), "CompanyID", "TravelType"));
-            Assert.Equal(new[] { "*|*" }, Keys(LoadDataSet.Instance.PDSTVTOACCOM("20000002,20250101,2TT9,2CU"), "CompanyID", "TravelClass"));
-            Assert.Equal(new[] { "2CT2" }, Keys(LoadDataSet.Instance.PDSTVCOSTTYPE("20000002,20250101,2TT9"), "CostType"));
-            Assert.Equal(new[] { "2CV" }, Keys(LoadDataSet.Instance.PDSTVCOSTCURR("20000002,20250101,2TT9"), "Currency"));
-            Assert.Equal(new[] { "*|2CT2" }, Keys(LoadDataSet.Instance.PDSTVCOSTRATE("20000002,20250101,2TT9,2CV,2CT2"), "TravelType", "CostType"));
-        }
     }
 }

@@ -7,8 +7,7 @@ namespace SoldeVex.PriveBex.Core.Application.Message
     public static class GetMessage
     {
         /// <summary>
-        /// The SMESSAGE text of the code in the language, with the comma-separated parameters filling {0}, {1}, ...;
-        /// the text is empty when there is no such message.
+        /// The SMESSAGE text of the code in the language; the text is empty when there is no such message.
         /// </summary>
         public static MessageResult GetMessageWithParam(string code, string language, string parameters)
         {
@@ -17,10 +16,7 @@ namespace SoldeVex.PriveBex.Core.Application.Message
             where.Add(new WhereClause { FieldName = "MessageID", Operator = WhereClauseOperator.EqualTo, TargetValue = code });
             where.Add(new WhereClause { FieldName = "Language", Operator = WhereClauseOperator.EqualTo, TargetValue = language });
             Dictionary<string, object> row = db.GetData("SMESSAGE", where).FirstOrDefault();
-            string text = row == null ? "" : row["MessageText"].ToString();
-            if (!string.IsNullOrEmpty(parameters))
-                text = string.Format(text, parameters.Split(','));
-            return new MessageResult { text = text };
+            return new MessageResult { text = row == null ? "" : row["MessageText"].ToString() };
         }
     }
 

@@ -12,7 +12,6 @@ namespace SoldeVex.PriveBex.Implementation.TM.Validation
         /// Sums TotalAbsenceTaken of the employee's absences (parameters "tableName") whose absence type counts
         /// against the same quota type (PHRTMABSTYP.AbsenceQuotaType) as dataEntity's AbsenceType and which start
         /// inside the deduction window of the employee's PHRPA0017 quota record covering keyEntity's StartDate.
-        /// Unless countOnly, the total is also written to dataEntity["TotalAbsenceTaken"].
         /// </summary>
         public void CekAbsenceQuotaMain(ref Dictionary<string, object> parameters, bool countOnly, ref int totalAbsenceTaken)
         {
@@ -51,9 +50,6 @@ namespace SoldeVex.PriveBex.Implementation.TM.Validation
                     .Sum(a => Convert.ToDecimal(a["TotalAbsenceTaken"], CultureInfo.InvariantCulture));
                 totalAbsenceTaken = Convert.ToInt32(total);
             }
-
-            if (!countOnly)
-                dataEntity["TotalAbsenceTaken"] = totalAbsenceTaken.ToString();
         }
     }
 }

@@ -32,9 +32,9 @@ VALUES ('10000001', '19000101', '99991231', 'Rina Lestari', 'F', '19900315'),
        ('10000002', '19000101', '99991231', 'Budi Santoso', 'M', '19850720')
 GO
 INSERT INTO dbo.PHRPA0002 (EmployeeID, StartDate, EndDate, CompanyID, EmployeeStatus)
-VALUES ('10000001', '19000101', '99991231', 'C1H7', '01'),
-       ('10000002', '19000101', '99991231', 'C1H7', '01'),
-       ('10000003', '20260101', '99991231', 'C1H7', '01')
+VALUES ('10000001', '19000101', '99991231', 'C1A', '01'),
+       ('10000002', '19000101', '99991231', 'C1A', '01'),
+       ('10000003', '20260101', '99991231', 'C1A', '01')
 GO
 INSERT INTO dbo.PHRPA0003 (EmployeeID, StartDate, PayrollType, PayrollArea, PayrollClass, PayrollGrade)
 VALUES ('10000001', '19000101', 'MT1', 'MA1', 'MC1', 'MG1'),
@@ -42,14 +42,14 @@ VALUES ('10000001', '19000101', 'MT1', 'MA1', 'MC1', 'MG1'),
        ('10000003', '20260101', 'MT1', 'MA1', 'MC1', 'MG1')
 GO
 INSERT INTO dbo.phrpa0052 (EmployeeID, StartDate, EndDate, TaskType, TaskStatus, DateOfTask, GroupID, PIC1)
-VALUES ('10000001', '19000101', '99991231', 'LT1', 'LS1', '20261220', 'LG1', 'u1h7'),
+VALUES ('10000001', '19000101', '99991231', 'LT1', 'LS1', '20261220', 'LG1', 'u1rina'),
        ('10000002', '19000101', '99991231', 'LT1', 'LS1', '20261221', 'LG1', 'u1other')
 GO
 INSERT INTO dbo.PHRPATASKTYP (TaskType, TaskTypeDescription) VALUES ('LT1', 'Contract ends')
 GO
 INSERT INTO dbo.PHRPATASKSTAT (TaskStatus, TaskStatusDescription) VALUES ('LS1', 'Open')
 GO
-INSERT INTO dbo.SUSERTOKEN (Token, UserName) VALUES ('t1h7', 'u1h7')
+INSERT INTO dbo.SUSERTOKEN (Token, UserName) VALUES ('t1rina', 'u1rina')
 GO
 INSERT INTO dbo.PHRPA0007 (EmployeeID, Sequence, StartDate, EndDate, MedicalFamilyCode, Name, MedicalFlag)
 VALUES ('10000001', 1, '19000101', '99991231', 'F02', 'Andi Lestari', 'y'),
@@ -70,13 +70,13 @@ VALUES ('K01', '19000101', '99991231'), ('K02', '19000101', '99991231'), ('K03',
 GO
 INSERT INTO dbo.PHRBNMEDTREATPLAF (CompanyID, PayType, PayArea, PayClass, PayGrade, TreatmentType, MedicalFamily, StartDate, EndDate)
 VALUES ('*', '*', '*', '*', '*', 'TOP', 'F01', '19000101', '99991231'),
-       ('C1H7', 'MT1', 'MA1', 'MC1', 'MG1', 'TIN', 'F02', '19000101', '99991231'),
-       ('C1H7', '*', '*', '*', 'MG2', 'TBR', 'F03', '19000101', '99991231')
+       ('C1A', 'MT1', 'MA1', 'MC1', 'MG1', 'TIN', 'F02', '19000101', '99991231'),
+       ('C1A', '*', '*', '*', 'MG2', 'TBR', 'F03', '19000101', '99991231')
 GO
 INSERT INTO dbo.PHRBNMEDTREATCOVER (CompanyID, PayType, PayArea, PayClass, PayGrade, TreatmentType, MedicalFamily, CostType)
 VALUES ('*', '*', '*', '*', '*', 'TIN', 'F01', 'K01'),
-       ('C1H7', 'MT1', 'MA1', 'MC1', 'MG1', 'TIN', 'F02', 'K02'),
-       ('C1H7', '*', '*', '*', 'MG2', 'TIN', 'F03', 'K03'),
+       ('C1A', 'MT1', 'MA1', 'MC1', 'MG1', 'TIN', 'F02', 'K02'),
+       ('C1A', '*', '*', '*', 'MG2', 'TIN', 'F03', 'K03'),
        ('*', '*', '*', '*', '*', 'TBR', 'F01', 'K01'),
        ('*', '*', '*', '*', '*', 'TOP', 'F01', 'K01')
 GO
