@@ -370,6 +370,7 @@ CREATE TABLE dbo.PHROM0008
     ObjectID VARCHAR(20) NULL,
     Sequence INT NULL,
     QualType VARCHAR(20) NULL,
+    Qualification VARCHAR(20) NULL,
     StartDate VARCHAR(8) NULL,
     EndDate VARCHAR(8) NULL
 );

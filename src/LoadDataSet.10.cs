@@ -117,6 +117,12 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 var tm = db.GetData("PHRTRTIMER", whereClauseNew);
                 var tm2 = tm.Where(x => x["Status"].ToString() != "F");
                 var tm3 = tm2.FirstOrDefault();
+                if (tm3 == null)
+                {
+                    retNilai.Add("Error", "No unfinished timer of the course for the employee");
+                    listret.Add(retNilai);
+                    return listret;
+                }
 
                 whereClauseNew.Add(new WhereClause()
                 {

@@ -49,6 +49,10 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             {
                 dgvSource = resultFetchD1012deduction.ToList();
             }
+            if (error != "")
+            {
+                throw new Exception(error);
+            }
             return dgvSource;
         }
         /// <summary>
@@ -98,7 +102,7 @@ FROM    dbo.PHRPYPGRAD GRAD WITH ( NOLOCK )
             {
                 paraName = _params;
             }
-            string strData = string.Format(@"DECLARE @Temp AS TABLE ( Code VARCHAR(8) ) 
+            string strData = @"DECLARE @Temp AS TABLE ( Code VARCHAR(8) ) 
 INSERT  @Temp
         SELECT  *
         FROM    dbo.fnUtilSplit(( SELECT    PRM.Value1
@@ -110,7 +114,7 @@ FROM    PCMEPMOVTYP TYP WITH ( NOLOCK )
 WHERE   TYP.MovementType IN ( SELECT    *
                               FROM      @Temp ) 
         AND TYP.StartDate <= '" + dtNow + @"'
- AND TYP.EndDate >= '" + dtNow + @"'");
+ AND TYP.EndDate >= '" + dtNow + @"'";
             IEnumerable<Dictionary<string, object>> resultFetchD1012deduction
                 = database.GetDataDictionaryByQuery(strData.ToString() + strWhere, ref error);
             if (resultFetchD1012deduction.Count() > 0)
@@ -134,7 +138,7 @@ WHERE   TYP.MovementType IN ( SELECT    *
             string error = string.Empty;
             StringBuilder query_select = new StringBuilder();
             string date_now = DateConverter.Instance.DatetimeToDateStrDB8(DateTime.Now);
-            string query_sel_st = string.Format(@" SELECT  p.ObjectID AS PositionID, 
+            string query_sel_st = @" SELECT  p.ObjectID AS PositionID, 
    p.Job AS JobID ,
    req.Sequence ,
    des_q.ObjectDescription
@@ -146,13 +150,13 @@ FROM    PHROM0006 AS p" + strwithnolock +
                                                   AND req.EndDate >= '" + date_now + @"'
                                                   AND req.ObjectClass = 'J'
                                                   AND req.QualType = '0001' 
-      LEFT JOIN PHROM0001 AS des_q ON req.ObjectID = des_q.ObjectID
+      LEFT JOIN PHROM0001 AS des_q ON req.Qualification = des_q.ObjectID
                                                    AND des_q.ObjectClass = 'Q'
 WHERE   p.VacancyStatus = 'V'
         AND p.Job = '" + EscapeSqlLiteral(_params) + @"'
         AND p.RecPublish = '1'
         AND p.StartDate <= '" + date_now + @"'
-        AND p.EndDate >= '" + date_now + "'");
+        AND p.EndDate >= '" + date_now + "'";
 
             DbParameter[] param1 = new DbParameter[] { };
             DbParameter[] outputParams = new DbParameter[] { };
@@ -287,14 +291,14 @@ WHERE   p.VacancyStatus = 'V'
             string error = string.Empty;
             StringBuilder query_select = new StringBuilder();
             string date_now = DateConverter.Instance.DatetimeToDateStrDB8(DateTime.Now);
-            string query_sel_st = string.Format(@"SELECT  *
+            string query_sel_st = @"SELECT  *
     FROM    ( SELECT    *
               FROM      PCUSTROLE
               WHERE     Menu = '" + EscapeSqlLiteral(paramCust[0]) + @"'
                         AND RoleId IN ( SELECT  RoleId
                                         FROM    dbo.SUSERROLE
                                         WHERE   UserName = '" + EscapeSqlLiteral(paramCust[1]) + @"' )
-            ) AS tbl");
+            ) AS tbl";
 
             DbParameter[] param1 = new DbParameter[] { };
             DbParameter[] outputParams = new DbParameter[] { };
@@ -351,11 +355,11 @@ WHERE   p.VacancyStatus = 'V'
         AND p.StartDate <= '" + date_now + @"'
        AND p.EndDate >= '" + date_now + @"'");
 
+            DbParameter[] param1 = new DbParameter[] { };
             if (_params != "")
             {
-                query_sel_st = query_sel_st + _params;
+                query_sel_st = " SELECT * FROM (" + query_sel_st + ") AS tbl" + database.ConstructSQLQueryWhereClause(DictionaryData.Instance.GetWhereClauseByString(_params), ref param1);
             }
-            DbParameter[] param1 = new DbParameter[] { };
             DbParameter[] outputParams = new DbParameter[] { };
             DbAccess dbAccess1 = new DbAccess(sourceSection.DatabaseType, sourceSection.Server, sourceSection.Database, sourceSection.User, sourceSection.Password);
 
@@ -388,6 +392,10 @@ WHERE   p.VacancyStatus = 'V'
                 lstWhereClause.Add(new WhereClause() { FieldName = "EmployeeID", Operator = WhereClauseOperator.EqualTo, TargetValue = employeeID });
                 //filter
                 Dictionary<string, object> resEmpPayD = database.GetData("PHRPA0015", lstWhereClause).FirstOrDefault();
+                if (resEmpPayD == null)
+                {
+                    return lstReturn;
+                }
                 lstWhereClause.Clear();
                 //insert approved data
                 List<SolreraDataField> lstSolreraFields = new List<SolreraDataField>();

@@ -151,12 +151,12 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 top = "";
             }
 
-            string sqlchart = string.Format(@"SELECT  Color ,
+            string sqlchart = @"SELECT  Color ,
 		        b.OrganizationLevelDesc
 	        FROM    dbo.PHROMCHARTCOLOR AS a
             JOIN PHROMORGLVL AS b ON a.OrganizationLevel = b.OrganizationLevel
 	        WHERE   Template = '" + EscapeSqlLiteral(_params) + @"'
-	        ORDER BY a.OrganizationLevel");
+	        ORDER BY a.OrganizationLevel";
 
             DbParameter[] param = { };
             DbParameter[] paup = { };
@@ -371,7 +371,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                         string emp = dtblpersonne2.FirstOrDefault()["EmployeeID"].ToString().Replace(" ", "");
                         string EmpDic = row["EmployeeID"].ToString();
 
-                        if (emp.Contains(EmpDic))
+                        if (emp.Contains("'" + EscapeSqlLiteral(EmpDic) + "'"))
                         {
 
                             if (splitParam[0] != "0001" && splitParam[0] != "0002")

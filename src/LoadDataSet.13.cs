@@ -230,7 +230,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
                       string Employeeid = listEmp.FirstOrDefault()["EmployeeID"].ToString().Replace(" ", "");
                       string EmployeeIDTarget = item["EmployeeID"].ToString();
 
-                      if (Employeeid.Contains(EmployeeIDTarget))
+                      if (Employeeid.Contains("'" + EmployeeIDTarget.Replace("'", "''") + "'"))
                       {
                           if (splitParam[0] != "0001" && splitParam[0] != "0002")
                           {
@@ -307,8 +307,8 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
 
               foreach (var itemUser in listResultTmp)
               {
-                  IEnumerable<Dictionary<string, object>> _usr = _user.Where(x => x["UserName"].ToString() != itemUser["UserName"].ToString()
-                                                                                && x["UserType"].ToString() != itemUser["UserType"].ToString());
+                  IEnumerable<Dictionary<string, object>> _usr = _user.Where(x => x["UserName"].ToString() == itemUser["UserName"].ToString()
+                                                                                && x["UserType"].ToString() == itemUser["UserType"].ToString());
                   if (_usr.Count() == 0)
                   {
                       listResult.Add(itemUser);

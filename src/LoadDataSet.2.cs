@@ -142,7 +142,6 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 sbQuery.Append(" SELECT DISTINCT runmain.RegID ");
                 sbQuery.Append("   FROM PCMWFRUNMAIN AS runmain WITH ( NOLOCK ) ");
                 sbQuery.AppendFormat("  WHERE runmain.EmpIDCreate = '{0}' ", sEmpId);
-                sbQuery.AppendFormat("    AND runmain.EmpIDAs = '{0}' ", sEmpId);
                 sbQuery.Append("          AND runmain.WorkflowStatus = 'U' ");
 
                 // UNION ALL keeps duplicates across the two parts. Repeated RegIDs only repeat
@@ -311,10 +310,10 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 sbQuerResult.Append("                          ORDER BY  a.Sequence DESC ");
                 sbQuerResult.Append("                        ) AS LastActionPIC , ");
                 sbQuerResult.Append("                        ( SELECT TOP ( 1 ) ");
-                // ExecuteDate is returned whenever it is not NULL. InboundDate is used only when
-                // ExecuteDate is NULL.
+                // ExecuteDate is returned whenever it is neither NULL nor empty. InboundDate is used
+                // otherwise.
                 sbQuerResult.Append("                                    CASE WHEN ( ExecuteDate IS NOT NULL ");
-                sbQuerResult.Append("                                                OR ExecuteDate <> '' ");
+                sbQuerResult.Append("                                                AND ExecuteDate <> '' ");
                 sbQuerResult.Append("                                              ) THEN ExecuteDate ");
                 sbQuerResult.Append("                                         ELSE InboundDate ");
                 sbQuerResult.Append("                                    END ");

@@ -106,7 +106,6 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 ls_SQL.Append(" SELECT DISTINCT runmain.RegID ");
                 ls_SQL.Append("   FROM PCMWFRUNMAIN AS runmain WITH ( NOLOCK ) ");
                 ls_SQL.AppendFormat("  WHERE runmain.EmpIDCreate = '{0}' ", lsEmpId);    //--Cek If Requester equals Approver
-                ls_SQL.AppendFormat("    AND runmain.EmpIDAs = '{0}' ", lsEmpId);  //--Cek If OnBehalfof equals Approver
                 ls_SQL.Append("          AND runmain.WorkflowStatus = 'F' ");
                 ls_SQL.Append("  UNION ALL ");
                 ls_SQL.Append(" SELECT DISTINCT runmain.RegID ");
@@ -253,7 +252,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 ls_Final.Append("                        ) AS LastActionPIC , ");
                 ls_Final.Append("                        ( SELECT TOP ( 1 ) ");
                 ls_Final.Append("                                    CASE WHEN ( ExecuteDate IS NOT NULL ");
-                ls_Final.Append("                                                OR ExecuteDate <> '' ");
+                ls_Final.Append("                                                AND ExecuteDate <> '' ");
                 ls_Final.Append("                                              ) THEN ExecuteDate ");
                 ls_Final.Append("                                         ELSE InboundDate ");
                 ls_Final.Append("                                    END ");
@@ -308,6 +307,10 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
 
                 li_ret = dbAccess.ExecuteToDictionary(parout1, ref parout2, ls_Final.ToString(), ref ls_Error);
             }
+            if (ls_Error != "")
+            {
+                throw new Exception(ls_Error);
+            }
             return li_ret;
         }
 
@@ -342,6 +345,10 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                     }
                     i++;
                 }
+            }
+            else
+            {
+                return lsRet;
             }
 
             if (ls_where != "")
@@ -404,6 +411,8 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             string[] splitter = _params.Split(new char[] { ',' });
 
             Dictionary<string, object> kamret = GetEmployeeGradeClass(_params).FirstOrDefault();
+            if (kamret == null)
+                return lsRet;
 
             string ls_query = @" SELECT  *
                                    FROM    PHRTVTOEMP
@@ -445,12 +454,12 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                                          md60.TravelGrade
                                  FROM    dbo.PHRPA0002 AS md2 WITH ( NOLOCK )
                                          LEFT JOIN PHRPA0060 AS md60 WITH ( NOLOCK ) ON md2.EmployeeID = md60.EmployeeID
+                                         AND md60.StartDate <= '" + EscapeSql(splitter[1]) + @"'
+                                         AND md60.EndDate >= '" + EscapeSql(splitter[1]) + @"'
                                  WHERE   md2.EmployeeStatus = '01'
                                          AND md2.StartDate <= '" + EscapeSql(splitter[1]) + @"'
                                          AND md2.EmployeeID = '" + EscapeSql(splitter[0]) + @"'
-                                         AND md2.EndDate >= '" + EscapeSql(splitter[1]) + @"'
-                                         AND md60.StartDate <= '" + EscapeSql(splitter[1]) + @"'
-                                         AND md60.EndDate >= '" + EscapeSql(splitter[1]) + "'";
+                                         AND md2.EndDate >= '" + EscapeSql(splitter[1]) + "'";
 
             var li_CostType1 = l_DatabaseAccess.GetDataDictionaryByQuery(ls_query, ref ls_where);
             if (li_CostType1.Count() > 0)
@@ -474,6 +483,8 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             string[] splitter = _params.Split(new char[] { ',' });
             Dictionary<string, object> kamret = GetEmployeeGradeClass(_params).FirstOrDefault();
             Dictionary<string, object> kamretMD = GetEmployeeGradeClassMD(_params).FirstOrDefault();
+            if (kamretMD == null)
+                return lsRet;
 
             string ls_query = @" SELECT  *
                                FROM    dbo.phrtvtoroute WITH ( NOLOCK )
@@ -507,6 +518,8 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             string[] splitter = _params.Split(new char[] { ',' });
             Dictionary<string, object> kamret = GetEmployeeGradeClass(_params).FirstOrDefault();
             Dictionary<string, object> kamretMD = GetEmployeeGradeClassMD(_params).FirstOrDefault();
+            if (kamretMD == null)
+                return lsRet;
 
             string ls_query = @" SELECT  *
                                FROM    dbo.PHRTVTOACCOM WITH ( NOLOCK )

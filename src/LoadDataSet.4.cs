@@ -35,6 +35,9 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
             string[] values = _params.Split(new char[] { ','});
             Dictionary<string, object> _dic = GetEmployeeGradeClass(_params).FirstOrDefault();
             Dictionary<string, object> _dicGC = GetEmployeeGradeClassMD(_params).FirstOrDefault();
+            if (_dicGC == null) {
+                return _rs;
+            }
 
             string _Qry = @" SELECT  CostType        FROM    dbo.PHRTVTOCOST WITH ( NOLOCK )       WHERE   (CompanyID = '" + EscapeSqlLiteral(_dicGC["CompanyID"].ToString()) + @"' OR CompanyID='*')                AND( TravelType = '" + EscapeSqlLiteral(values[2]) + @"' OR TravelType='*')                AND( TravelGrade  = '" + EscapeSqlLiteral(_dicGC["TravelGrade"].ToString()) + @"' OR TravelGrade='*')                AND( TravelClass ='" + EscapeSqlLiteral(_dicGC["TravelClass"].ToString()) + @"' OR TravelClass='*')                AND StartDate <= '" + EscapeSqlLiteral(values[1]) + @"'                AND EndDate >= '" + EscapeSqlLiteral(values[1]) + @"' GROUP BY CostType ";
                 
@@ -59,6 +62,9 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
                     _rs = _dtc.ToList();
                 }
             }
+            if (error != "") {
+                throw new Exception(error);
+            }
             return _rs;
         }
         public List<Dictionary<string, object>> PDSTVCOSTCURR(string _params) {
@@ -75,6 +81,9 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
             string[] values = _params.Split(new char[] { ',' });
             Dictionary<string, object> _dic = GetEmployeeGradeClass(_params).FirstOrDefault();
             Dictionary<string, object> _dicGC = GetEmployeeGradeClassMD(_params).FirstOrDefault();
+            if (_dicGC == null) {
+                return _rs;
+            }
 
             string _Qry = @" SELECT  Currency        FROM    dbo.PHRTVTOCOST WITH ( NOLOCK )       WHERE   (CompanyID = '" + EscapeSqlLiteral(_dicGC["CompanyID"].ToString()) + @"' OR CompanyID='*')                AND( TravelType = '" + EscapeSqlLiteral(values[2]) + @"' OR TravelType='*')                AND( TravelGrade  = '" + EscapeSqlLiteral(_dicGC["TravelGrade"].ToString()) + @"' OR TravelGrade='*')                AND( TravelClass ='" + EscapeSqlLiteral(_dicGC["TravelClass"].ToString()) + @"' OR TravelClass='*')                AND StartDate <= '" + EscapeSqlLiteral(values[1]) + @"'                AND EndDate >= '" + EscapeSqlLiteral(values[1]) + @"' GROUP BY Currency ";
                 
@@ -114,6 +123,9 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
             string[] values = _params.Split(new char[] { ',' });
             Dictionary<string, object> _dic = GetEmployeeGradeClass(_params).FirstOrDefault();
             Dictionary<string, object> _dicGC = GetEmployeeGradeClassMD(_params).FirstOrDefault();
+            if (_dicGC == null) {
+                return _rs;
+            }
 
             string _Qry = @" SELECT  *        FROM    dbo.PHRTVTOCOST WITH ( NOLOCK )       WHERE   (CompanyID = '" + EscapeSqlLiteral(_dicGC["CompanyID"].ToString()) + @"' OR CompanyID='*')                AND( Currency = '" + EscapeSqlLiteral(values[3]) + @"')                AND( TravelType = '" + EscapeSqlLiteral(values[2]) + @"' OR TravelType='*')                AND( TravelGrade  = '" + EscapeSqlLiteral(_dicGC["TravelGrade"].ToString()) + @"' OR TravelGrade='*')                AND( TravelClass ='" + EscapeSqlLiteral(_dicGC["TravelClass"].ToString()) + @"' OR TravelClass='*')                AND( CostType ='" + EscapeSqlLiteral(values[4]) + @"' )                AND StartDate <= '" + EscapeSqlLiteral(values[1]) + @"'                AND EndDate >= '" + EscapeSqlLiteral(values[1]) + @"'";
                 

@@ -153,9 +153,9 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                     Operator = WhereClauseOperator.Equal,
                     TargetValue = "1"
                 });
-                // An active MEDCEKGENDER config row must exist. The check ignores case, so "True"
-                // and "TRUE" also switch the rule on.
-                string _value1 = _db.GetData("PCMEPAPPCONFIG", _whereClause).FirstOrDefault()["Value"].ToString();
+                // Without an active MEDCEKGENDER config row the rule is off. The check ignores case,
+                // so "True" and "TRUE" also switch the rule on.
+                string _value1 = Convert.ToString(_db.GetData("PCMEPAPPCONFIG", _whereClause).FirstOrDefault()?["Value"]);
                 if (_value1.ToLower() == "true")
                 {
                     _isgender = true;
@@ -181,10 +181,10 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                         Operator = WhereClauseOperator.GreaterThanOrEqual,
                         TargetValue = _param[1]
                     });
-                    // A BNTREATMELAHIRKAN row valid on the claim date must exist. Its Value1 names
-                    // the treatment type the rule concerns. If Value1 is empty, the list is
-                    // returned unchanged.
-                    string _value2 = _db.GetData("PCMEPGENPARAM", _whereClause).FirstOrDefault()["Value1"].ToString();
+                    // The Value1 of the BNTREATMELAHIRKAN row valid on the claim date names the
+                    // treatment type the rule concerns. Without such a row, or if Value1 is empty,
+                    // the list is returned unchanged.
+                    string _value2 = Convert.ToString(_db.GetData("PCMEPGENPARAM", _whereClause).FirstOrDefault()?["Value1"]);
                     string _melahirkan = "";
                     if (_value2 != null && _value2 != "")
                     {
@@ -210,7 +210,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                         });
                         // BNGENDERMELAHIRKAN Value1 is the gender the rule targets. It is compared
                         // to the employee's Gender by exact, case-sensitive string equality.
-                        _melahirkan = _db.GetData("PCMEPGENPARAM", _whereClause).FirstOrDefault()["Value1"].ToString();
+                        _melahirkan = Convert.ToString(_db.GetData("PCMEPGENPARAM", _whereClause).FirstOrDefault()?["Value1"]);
                         _whereClause.Clear();
                         _whereClause.Add(new WhereClause()
                         {
@@ -230,10 +230,10 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                             Operator = WhereClauseOperator.GreaterThanOrEqual,
                             TargetValue = _param[1]
                         });
-                        // The employee's PHRPA0001 row must be valid on the claim date. Only the
-                        // first matching row's gender is read.
+                        // Only the first PHRPA0001 row valid on the claim date gives the gender;
+                        // without one the gender is empty.
                         var _empdata = _db.GetData("PHRPA0001", _whereClause);
-                        string _gender = _empdata.FirstOrDefault()["Gender"].ToString();
+                        string _gender = Convert.ToString(_empdata.FirstOrDefault()?["Gender"]);
                         // When the genders match, the list is reduced to only the rows of the
                         // configured treatment type. That may leave it empty if that type was not
                         // among them. Otherwise the list is left as is.
@@ -445,8 +445,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
 
         /// <summary>
         /// Returns the raw cover rows for a treatment type [2] and medical family [3] for the
-        /// employee on date [1]. Unlike the other loaders, nothing here is guarded by a count. The
-        /// employee query must return a row before its fields are read.
+        /// employee on date [1]. An empty list is returned if the employee is not found.
         /// </summary>
         public List<Dictionary<string, object>> PDSBNMEDTREATCOVER(string _params)
         {
@@ -479,6 +478,8 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             var _employee = _db.GetDataDictionaryByQuery(_query, ref _searchResult);
             // Only the first distinct company/payroll row is used when several exist.
             var _empinfo = _employee.FirstOrDefault();
+            if (_empinfo == null)
+                return _return;
             _query = @"SELECT  *
         FROM    dbo.PHRBNMEDTREATCOVER AS p WITH ( NOLOCK )
         WHERE   ( p.CompanyID = '*'

@@ -258,9 +258,9 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             if (!string.IsNullOrWhiteSpace(SrcDate))
                 sqlwhereclause += " AND PayrollDate = '" + SrcDate + @"'";
 
-            string sqlquery = string.Format(" SELECT  *" +
+            string sqlquery = " SELECT  *" +
                  "    FROM    PHRCMTRFIXEDCAL" +
-                 "    WHERE   scenario = '" + s[0] + "'" + sqlwhereclause + "");
+                 "    WHERE   scenario = '" + s[0] + "'" + sqlwhereclause + "";
 
             IEnumerable<Dictionary<string, object>> gd = dbAccess.GetDataDictionaryByQuery(sqlquery.ToString(), ref msg);
 
@@ -308,9 +308,9 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             if (!string.IsNullOrWhiteSpace(ExecutionDate))
                 sqlwhereclause += " AND PayrollDate = '" + ExecutionDate + "'";
 
-            string sqlquery = string.Format(" SELECT  *" +
+            string sqlquery = " SELECT  *" +
                  "    FROM    PHRCMTRVARIABLECAL" +
-                 "    WHERE   scenario = '" + s[0] + "'" + sqlwhereclause + "");
+                 "    WHERE   scenario = '" + s[0] + "'" + sqlwhereclause + "";
 
             IEnumerable<Dictionary<string, object>> gd = dbAccess.GetDataDictionaryByQuery(sqlquery.ToString(), ref msg);
 

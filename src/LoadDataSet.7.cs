@@ -183,7 +183,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                     {
                         var isAuth = resultEmpID.FirstOrDefault()["EmployeeID"].ToString().Replace(" ", "");
                         var empIDCurr = itemEmp["EmployeeID"].ToString();
-                        if (isAuth.Contains(empIDCurr))
+                        if (isAuth.Contains("'" + EscapeSql(empIDCurr) + "'"))
                         {
                             if (splitParam[0] != "0001" && splitParam[0] != "0002")
                             {
@@ -289,7 +289,10 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             var store = db.GetData("PHRPA0125", condition);
             if (store.Count() == 0)
             {
-                var a = db.GetData("PHRPA0025", condition).FirstOrDefault()["WorkScheduleType"].ToString();
+                var ws = db.GetData("PHRPA0025", condition).FirstOrDefault();
+                if (ws == null)
+                    return store;
+                var a = ws["WorkScheduleType"].ToString();
                 var b = condition.Where(x => x.FieldName == "StartDate").ToList().FirstOrDefault().TargetValue.ToString();
                 condition.Clear();
                 condition.Add(new WhereClause()
@@ -318,17 +321,14 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             string endDate = filterArray[2];
 
             string queryData = @" SELECT  *  FROM    dbo.PHRTMABSTYP  WHERE   QuotaDeduction = 'N'         AND StartDate <= '" + EscapeSql(startDate) + @"'         AND EndDate >= '" + EscapeSql(endDate) + @"' ";
-            var query = string.Format(queryData, executeQuery);
+            var query = queryData;
             var result = db.GetDataDictionaryByQuery(query.ToString(), ref executeQuery);
-            if (result.Count() > 0)
-            {
-                var result2 = result.ToList();
-                var query2 = @"SELECT  *   FROM    dbo.PHRTMABSTYP     WHERE   QuotaDeduction = 'Y'            AND AbsenceQuotaType IN ( SELECT    AbsenceQuotaType                                      FROM      dbo.PHRPA0017                                      WHERE     EmployeeID = '"+ EscapeSql(employeeID) +@"'                                                AND StartDate <= '"+ EscapeSql(startDate) +@"'                                                AND EndDate >= '"+EscapeSql(endDate)+@"' )";
-                query = query2;
-                var result3 = db.GetDataDictionaryByQuery(query.ToString(), ref executeQuery);
-                returnList = result2;
-                returnList.AddRange(result3);
-            }
+            var result2 = result.ToList();
+            var query2 = @"SELECT  *   FROM    dbo.PHRTMABSTYP     WHERE   QuotaDeduction = 'Y'            AND AbsenceQuotaType IN ( SELECT    AbsenceQuotaType                                      FROM      dbo.PHRPA0017                                      WHERE     EmployeeID = '"+ EscapeSql(employeeID) +@"'                                                AND StartDate <= '"+ EscapeSql(startDate) +@"'                                                AND EndDate >= '"+EscapeSql(endDate)+@"' )";
+            query = query2;
+            var result3 = db.GetDataDictionaryByQuery(query.ToString(), ref executeQuery);
+            returnList = result2;
+            returnList.AddRange(result3);
 
             return returnList;
         }

@@ -218,14 +218,14 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             string source = arrParam[2];
             string doKey = "";
             string tablename = table;
-            StringBuilder sqlSource = new StringBuilder(string.Format(" SELECT " +
+            StringBuilder sqlSource = new StringBuilder(" SELECT " +
                                                     "  ss.TableName," +
                                                     "  st.TableType " +
                                                     "FROM" +
                                                     "  dbo.SDATATABLE AS st" +
                                                     "  INNER JOIN dbo.SDATASOURCE AS ss" +
                                                     "    ON st.StoreTable = ss.DataSourceName" +
-                                                    " WHERE st.TableName='" + EscapeSqlValue(table) + "'"));
+                                                    " WHERE st.TableName='" + EscapeSqlValue(table) + "'");
             IEnumerable<Dictionary<string, object>> dtSource = db.GetDataDictionaryByQuery(sqlSource.ToString(), ref error);
             if (dtSource.Count() > 0)
             {
@@ -264,8 +264,11 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                     TargetValue = val
                 });
                 IEnumerable<Dictionary<string, object>> dfValue = db.GetData(tablename, wheres);
-                resultData.Add(source, dfValue.FirstOrDefault()[doValue].ToString());
-                result.Add(resultData);
+                if (dfValue.Count() > 0 && doValue != "")
+                {
+                    resultData.Add(source, dfValue.FirstOrDefault()[doValue].ToString());
+                    result.Add(resultData);
+                }
             }
             return result;
         }

@@ -48,6 +48,7 @@ namespace BackEnd.Tests
 
             Assert.Equal("WSL1", row["WorkScheduleType"]);
             Assert.Equal("20261215", row["DateSpecified"]);
+            Assert.Empty(LoadDataSet.Instance.PDSTMDAYTYPE("EmployeeID[Eq]10000001,StartDate[Eq]20261217"));
         }
 
         [Fact]

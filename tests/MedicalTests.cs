@@ -26,6 +26,7 @@ namespace BackEnd.Tests
             var rows = LoadDataSet.Instance.PDSBNMEDCOSTYP("TreatmentType[Eq]TIN,MedicalFamily[Eq]F03");
 
             Assert.Equal("K03", Values(rows, "CostType"));
+            Assert.Empty(LoadDataSet.Instance.PDSBNMEDCOSTYP("TreatmentType[Eq]TIN,MedicalFamily[Eq]F09"));
         }
 
         [Theory]
@@ -45,11 +46,12 @@ namespace BackEnd.Tests
         }
 
         [Theory]
-        [InlineData("10000001", "TBR")]
-        [InlineData("10000002", "TBR,TIN")]
-        public void PDSBNMEDTREATTYPCLAIM_narrows_to_the_configured_treatment_only_for_the_configured_gender(string employee, string types)
+        [InlineData("10000001", "20261214", "TBR")]
+        [InlineData("10000002", "20261214", "TBR,TIN")]
+        [InlineData("10000001", "19991231", "TBR,TIN")]
+        public void PDSBNMEDTREATTYPCLAIM_narrows_to_the_configured_treatment_only_for_the_configured_gender_on_the_date(string employee, string date, string types)
         {
-            Assert.Equal(types, Values(LoadDataSet.Instance.PDSBNMEDTREATTYPCLAIM(employee + ",20261214,MCI"), "TreatmentType"));
+            Assert.Equal(types, Values(LoadDataSet.Instance.PDSBNMEDTREATTYPCLAIM(employee + "," + date + ",MCI"), "TreatmentType"));
         }
 
         [Theory]
@@ -75,6 +77,7 @@ namespace BackEnd.Tests
 
             Assert.Equal("C1A", row["CompanyID"]);
             Assert.Equal("K02", row["CostType"]);
+            Assert.Empty(LoadDataSet.Instance.PDSBNMEDTREATCOVER("19999999,20261214,TIN,F02"));
         }
 
         [Theory]

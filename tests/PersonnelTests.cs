@@ -121,6 +121,7 @@ namespace BackEnd.Tests
             var rows = LoadDataSet.Instance.PDSCMTABLE("3TBL,C31,Company").ToList();
 
             Assert.Equal("Company Tiga", rows.Single()["Company"]);
+            Assert.Empty(LoadDataSet.Instance.PDSCMTABLE("3TBL,C39,Company"));
         }
 
         [Fact]
@@ -180,12 +181,13 @@ namespace BackEnd.Tests
         }
 
         [Fact]
-        public void GetAllJobTitle_returns_the_published_vacancies_under_the_condition()
+        public void GetAllJobTitle_returns_the_published_vacancies_under_the_filter()
         {
-            var row = LoadDataSet.Instance.GetAllJobTitle(" AND p.Job = '3JOB1'").Single();
+            var row = LoadDataSet.Instance.GetAllJobTitle("JobID[Eq]3JOB1").Single();
 
             Assert.Equal(new object[] { "Head of Three", "Senior", "Unit Lead", "Leads the unit" },
                 new[] { row["Position"], row["JobLevel"], row["Job"], row["JobDescription"] });
+            Assert.Empty(LoadDataSet.Instance.GetAllJobTitle("JobID[Eq]3JOB2"));
         }
 
         [Fact]

@@ -82,8 +82,8 @@ namespace BackEnd.Tests
         [InlineData("2C2", "2T2", 50, "Failed", "PostTest", "02")]
         public void PDSPELERCALRES_totals_the_exam_and_saves_timer_log_and_test_result(string course, string timer, int score, string result, string test, string status)
         {
-            var row = LoadDataSet.Instance.PDSPELERCALRES(string.Format(
-                "CreateBy[Eq]u2ann,Course[Eq]{0},DT[Eq]2DT1,TrainingEvent[Eq]2DE1,StartExam[Eq]20250101080000,LasSeq[Eq]7", course)).Single();
+            string filter = "CreateBy[Eq]u2ann,Course[Eq]" + course + ",DT[Eq]2DT1,TrainingEvent[Eq]2DE1,StartExam[Eq]20250101080000,LasSeq[Eq]7";
+            var row = LoadDataSet.Instance.PDSPELERCALRES(filter).Single();
 
             Assert.Equal((decimal)score, row["NilaiUjian"]);
             Assert.Equal(result, row["HasiliUjian"]);
@@ -96,6 +96,9 @@ namespace BackEnd.Tests
             Assert.Equal(new object[] { (decimal)score, status, "Room 2" }, new[] { booking[test], booking["Status"], booking["Notes"] });
             var other = Row("SELECT * FROM PHROM0036 WHERE EmployeeID = '20000012'");
             Assert.Equal(new object[] { DBNull.Value, "00" }, new[] { other[test], other["Status"] });
+
+            Assert.True(LoadDataSet.Instance.PDSPELERCALRES(filter).Single().ContainsKey("Error"));
+            Assert.Equal((decimal)score, Row("SELECT * FROM PHROM0036 WHERE EmployeeID = '20000011'")[test]);
         }
     }
 }

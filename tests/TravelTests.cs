@@ -35,6 +35,7 @@ namespace BackEnd.Tests
             var rows = LoadDataSet.Instance.PDSTVDEFAULT("20000001,20250101");
 
             Assert.Equal(new[] { "*|*|*", "C2A|2PC|2PG" }, Keys(rows, "CompanyID", "PayrollClass", "PayrollGrade"));
+            Assert.Empty(LoadDataSet.Instance.PDSTVDEFAULT("20000001,18991231"));
         }
 
         [Fact]
@@ -43,6 +44,7 @@ namespace BackEnd.Tests
             var rows = LoadDataSet.Instance.PDSTVTOROUTE("20000001,20250101,2TT1,2CU");
 
             Assert.Equal(new[] { "*|*|2CU", "C2A|2TT1|2CU" }, Keys(rows, "CompanyID", "TravelType", "Currency"));
+            Assert.Equal(new[] { "*|*|2CU" }, Keys(LoadDataSet.Instance.PDSTVTOROUTE("20000003,20250101,2TT1,2CU"), "CompanyID", "TravelType", "Currency"));
         }
 
         [Fact]
@@ -51,6 +53,7 @@ namespace BackEnd.Tests
             var rows = LoadDataSet.Instance.PDSTVTOACCOM("20000001,20250101,2TT1,2CU");
 
             Assert.Equal(new[] { "*|*", "C2A|2TC" }, Keys(rows, "CompanyID", "TravelClass"));
+            Assert.Equal(new[] { "*|*" }, Keys(LoadDataSet.Instance.PDSTVTOACCOM("20000003,20250101,2TT1,2CU"), "CompanyID", "TravelClass"));
         }
 
         [Fact]

@@ -17,7 +17,7 @@ namespace BackEnd.Tests
         {
             var rows = LoadDataSet.Instance.PDSWFOUTBOX0002("Token[Eq]t2wf,ResultType[Eq]1");
 
-            Assert.Equal(new[] { "2002", "2001" }, rows.Select(r => r["RegID"]));
+            Assert.Equal(new[] { "2002", "2001", "2000" }, rows.Select(r => r["RegID"]));
             Assert.Equal(new object[] { "Leave request", "Leave flow", "20000022 - Victor", "20000021 - Wendy", "Approve", "For me" },
                 new[] { "BizProcessName", "BizFlowName", "RequesterIDName", "OnBehalfName", "TaskName", "Subject" }.Select(c => rows[0][c]));
             Assert.Equal(new object[] { "Approve", "u2x", "20250103100000", "20250102" },
@@ -27,9 +27,10 @@ namespace BackEnd.Tests
         [Fact]
         public void PDSWFARCHIVE0002_with_result_type_1_lists_the_users_own_finished_requests()
         {
-            var row = LoadDataSet.Instance.PDSWFARCHIVE0002("Token[Eq]t2wf,ResultType[Eq]1").Single();
+            var rows = LoadDataSet.Instance.PDSWFARCHIVE0002("Token[Eq]t2wf,ResultType[Eq]1");
 
-            Assert.Equal(new object[] { "2011", "20000021 - Wendy", "Own" }, new[] { row["RegID"], row["RequesterIDName"], row["Subject"] });
+            Assert.Equal(new[] { "2011", "2010" }, rows.Select(r => r["RegID"]));
+            Assert.Equal(new object[] { "20000021 - Wendy", "Own" }, new[] { rows[0]["RequesterIDName"], rows[0]["Subject"] });
         }
 
         [Theory]

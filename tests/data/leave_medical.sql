@@ -83,8 +83,8 @@ GO
 INSERT INTO dbo.PCMEPAPPCONFIG (ConfigName, Value, Active) VALUES ('MEDCEKGENDER', 'True', '1')
 GO
 INSERT INTO dbo.PCMEPGENPARAM (Parameter, Value1, StartDate, EndDate)
-VALUES ('BNTREATMELAHIRKAN', 'TBR', '19000101', '99991231'),
-       ('BNGENDERMELAHIRKAN', 'F', '19000101', '99991231')
+VALUES ('BNTREATMELAHIRKAN', 'TBR', '20000101', '99991231'),
+       ('BNGENDERMELAHIRKAN', 'F', '20000101', '99991231')
 GO
 INSERT INTO dbo.PHRPA0042 (EmployeeID, StartDate, EndDate, HeaderSequence, Sequence, ClaimType, ClaimStatus, TreatmentType, MedicalFamily, TotalAmount)
 VALUES ('10000001', '20260110', '20260110', 1, 1, 'MCO', 'MS2', 'TOP', 'F01', 150000),

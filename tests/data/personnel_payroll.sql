@@ -43,7 +43,7 @@ VALUES ('30000002', 'Budi Tiga', '1', '30000001'), ('30000003', 'Citra Tiga', '1
 GO
 INSERT INTO dbo.PHROM0001 (ObjectClass, ObjectID, ObjectDescription, PositionHead, StartDate, EndDate)
 VALUES ('P', '3POS1', 'Head of Three', '1', '19000101', '99991231'), ('P', '3POS2', 'Staff of Three', '0', '19000101', '99991231'),
-       ('J', '3JOB1', 'Unit Lead', '0', '19000101', '99991231'), ('Q', '3JOB1', 'Bachelor degree', '0', '19000101', '99991231')
+       ('J', '3JOB1', 'Unit Lead', '0', '19000101', '99991231'), ('Q', '3Q1', 'Bachelor degree', '0', '19000101', '99991231')
 GO
 INSERT INTO dbo.PHROM0002 (ObjectClass, ObjectID, RelationshipClass, RelationshipObject, StartDate, EndDate)
 VALUES ('O', '3ORG1', 'P', '3POS1', '19000101', '99991231'), ('O', '3ORG1', 'P', '3POS2', '19000101', '99991231'),
@@ -57,7 +57,7 @@ INSERT INTO dbo.PHROMCHARTCOLOR (Template, OrganizationLevel, Color) VALUES ('3T
 GO
 INSERT INTO dbo.PHROM0006 (ObjectID, Job, VacancyStatus, RecPublish, StartDate, EndDate) VALUES ('3POS1', '3JOB1', 'V', '1', '19000101', '99991231')
 GO
-INSERT INTO dbo.PHROM0008 (ObjectClass, ObjectID, Sequence, QualType, StartDate, EndDate) VALUES ('J', '3JOB1', 1, '0001', '19000101', '99991231')
+INSERT INTO dbo.PHROM0008 (ObjectClass, ObjectID, Sequence, QualType, Qualification, StartDate, EndDate) VALUES ('J', '3JOB1', 1, '0001', '3Q1', '19000101', '99991231')
 GO
 INSERT INTO dbo.PHROM0018 (ObjectID, JobLevel, JobFunction, StartDate, EndDate) VALUES ('3JOB1', '3JL', '3JF', '19000101', '99991231')
 GO

@@ -1,7 +1,7 @@
 -- Travel, training and workflow rows (employees 2xxxxxxx).
 INSERT INTO dbo.PHRPA0002 (EmployeeID, StartDate, EndDate, CompanyID, EmployeeStatus, Position)
 VALUES ('20000001', '19000101', '99991231', 'C2A', '01', ''), ('20000002', '19000101', '99991231', 'C2B', '01', ''),
-       ('20000021', '19000101', '99991231', 'C2A', '01', '2POSA')
+       ('20000021', '19000101', '99991231', 'C2A', '01', '2POSA'), ('20000003', '19000101', '99991231', 'C2A', '01', '')
 GO
 INSERT INTO dbo.PHRPA0003 (EmployeeID, StartDate, PayrollClass, PayrollGrade)
 VALUES ('20000001', '19000101', '2PC', '2PG'), ('20000002', '19000101', '2PD', '2PH')
@@ -88,20 +88,22 @@ GO
 INSERT INTO dbo.PCMWFCUSTGRUPAPPR (EmployeeID, RoleID) VALUES ('20000021', '2ROLE')
 GO
 INSERT INTO dbo.PCMWFRUNMAIN (RegID, BizflowID, BizProcID, TaskIDLast, WorkflowStatus, EmpIDCreate, EmpIDAs, CreateDate, Subject)
-VALUES ('2001', '2BF', '2BP', '2TK1', 'U', '20000021', '20000021', '20250102090000', 'Own'),
+VALUES ('2000', '2BF', '2BP', '2TK1', 'U', '20000021', '20000022', '20250102090000', 'On behalf'),
+       ('2001', '2BF', '2BP', '2TK1', 'U', '20000021', '20000021', '20250102090000', 'Own'),
        ('2002', '2BF', '2BP', '2TK1', 'U', '20000022', '20000021', '20250102090000', 'For me'),
        ('2003', '2BF', '2BP', '2TK1', 'U', '20000022', '20000022', '20250102090000', 'To me'),
        ('2004', '2BF', '2BP', '2TK1', 'U', '20000023', '20000023', '20250102090000', 'To my position'),
        ('2005', '2BF', '2BP', '2TK1', 'U', '20000022', '20000022', '20250102090000', 'To my role'),
        ('2006', '2BF', '2BP', '2TK1', 'U', '20000022', '20000022', '20250102090000', 'To another'),
+       ('2010', '2BF', '2BP', '2TK1', 'F', '20000021', '20000022', '20250102090000', 'On behalf'),
        ('2011', '2BF', '2BP', '2TK1', 'F', '20000021', '20000021', '20250102090000', 'Own'),
        ('2013', '2BF', '2BP', '2TK1', 'F', '20000022', '20000022', '20250102090000', 'To me'),
        ('2014', '2BF', '2BP', '2TK1', 'F', '20000023', '20000023', '20250102090000', 'To my position'),
        ('2015', '2BF', '2BP', '2TK1', 'F', '20000022', '20000022', '20250102090000', 'To my role')
 GO
 INSERT INTO dbo.PCMWFRUNBIZDATA (RegID, BizProcessID)
-VALUES ('2001', '2BP'), ('2002', '2BP'), ('2003', '2BP'), ('2004', '2BP'), ('2005', '2BP'), ('2006', '2BP'),
-       ('2011', '2BP'), ('2013', '2BP'), ('2014', '2BP'), ('2015', '2BP')
+VALUES ('2000', '2BP'), ('2001', '2BP'), ('2002', '2BP'), ('2003', '2BP'), ('2004', '2BP'), ('2005', '2BP'), ('2006', '2BP'),
+       ('2010', '2BP'), ('2011', '2BP'), ('2013', '2BP'), ('2014', '2BP'), ('2015', '2BP')
 GO
 INSERT INTO dbo.PCMWFRUNTASK (RegID, Sequence, BizFlowID, TaskID, FlowType, TaskStatus, ExecuteUser, ExecuteDate)
 VALUES ('2001', 1, '2BF', '2TK1', '200', 'O', 'u2x', '20250103100000'), ('2003', 1, '2BF', '2TK1', '200', 'O', 'u2x', NULL),
