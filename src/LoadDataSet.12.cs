@@ -371,7 +371,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                         string emp = dtblpersonne2.FirstOrDefault()["EmployeeID"].ToString().Replace(" ", "");
                         string EmpDic = row["EmployeeID"].ToString();
 
-                        if (emp.Contains("'" + EscapeSqlLiteral(EmpDic) + "'"))
+                        if (emp.Contains(EmpDic))
                         {
 
                             if (splitParam[0] != "0001" && splitParam[0] != "0002")

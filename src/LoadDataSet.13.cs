@@ -230,7 +230,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
                       string Employeeid = listEmp.FirstOrDefault()["EmployeeID"].ToString().Replace(" ", "");
                       string EmployeeIDTarget = item["EmployeeID"].ToString();
 
-                      if (Employeeid.Contains("'" + EmployeeIDTarget.Replace("'", "''") + "'"))
+                      if (Employeeid.Contains(EmployeeIDTarget))
                       {
                           if (splitParam[0] != "0001" && splitParam[0] != "0002")
                           {

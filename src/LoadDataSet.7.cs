@@ -183,7 +183,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                     {
                         var isAuth = resultEmpID.FirstOrDefault()["EmployeeID"].ToString().Replace(" ", "");
                         var empIDCurr = itemEmp["EmployeeID"].ToString();
-                        if (isAuth.Contains("'" + EscapeSql(empIDCurr) + "'"))
+                        if (isAuth.Contains(empIDCurr))
                         {
                             if (splitParam[0] != "0001" && splitParam[0] != "0002")
                             {
