@@ -62,7 +62,7 @@ WHERE   a.QuotaDeduction = 'Y'
         AND a.StartDate <= '{1}'
         AND a.EndDate >= '{1}' ", EscapeSqlLiteral(_params), strDate);
 
-            IEnumerable<Dictionary<string, object>> lstSQ = db.GetDataDictionaryByQuery(query.ToString(), ref strMssg);
+            IEnumerable<Dictionary<string, object>> lstSQ = db.GetDataDictionaryByQuery(query, ref strMssg);
 
             // The results are counted before the ToList call, so a lazily produced sequence may be
             // enumerated twice.
@@ -130,7 +130,7 @@ ELSE
                 AND '{1}' BETWEEN StartDate AND EndDate
                 OR MedicalFamilyCode = ''", EscapeSqlLiteral(_params), strDate);
 
-            IEnumerable<Dictionary<string, object>> lstSQ = db.GetDataDictionaryByQuery(query.ToString(), ref strMssg);
+            IEnumerable<Dictionary<string, object>> lstSQ = db.GetDataDictionaryByQuery(query, ref strMssg);
 
             if (lstSQ.Count() > 0)
             {
@@ -152,7 +152,7 @@ ELSE
             {
                 filter = " AND DT.RelationshipObject = '" + EscapeSqlLiteral(_params) + "' ";
             }
-            var query = string.Format(@" SELECT    DT.ObjectID ObjectId ,
+            var query = @" SELECT    DT.ObjectID ObjectId ,
             DT.RelationshipObject RelObject ,
             Obj.ObjectDescription ObjectDesc
   FROM dbo.PHROM0002 DT
@@ -162,13 +162,13 @@ ELSE
   AND DT.RelationshipClass = 'DG'
   AND DT.RelationshipDirectory = 'B'
   AND DT.StartDate <= '" + strDate + @"'
-  AND DT.EndDate >= '" + strDate + @"' ");
+  AND DT.EndDate >= '" + strDate + @"' ";
 
             // The optional RelationshipObject filter is appended after the date conditions, so it
             // is joined with AND and narrows the rows. An empty _params lists every current
             // training type; a null _params is not equal to "", so it produces a filter that
             // compares against an empty literal.
-            IEnumerable<Dictionary<string, object>> lstSQ = db.GetDataDictionaryByQuery(query.ToString() + filter, ref strMssg);
+            IEnumerable<Dictionary<string, object>> lstSQ = db.GetDataDictionaryByQuery(query + filter, ref strMssg);
 
             if (lstSQ.Count() > 0)
             {
@@ -189,10 +189,10 @@ ELSE
             {
                 filter = " AND DE.RelationshipObject = '" + EscapeSqlLiteral(_params) + "' ";
             }
-            // As in CPDSTRNTYPE, the date is concatenated before formatting and the optional
+            // As in CPDSTRNTYPE, the date is concatenated into the text and the optional
             // filter is appended afterwards. Only events with Status 'P' are listed, and the
             // linked type, the event and its relationship must all be valid today.
-            var query = string.Format(@" SELECT    DE.ObjectID ObjectId ,
+            var query = @" SELECT    DE.ObjectID ObjectId ,
         DE.RelationshipObject RelObject ,
         Obj.ObjectDescription ObjectDesc
   FROM dbo.PHROM0002 DE
@@ -208,9 +208,9 @@ ELSE
   AND DE.RelationshipClass = 'DT'
   AND DE.RelationshipDirectory = 'B'
   AND DE.StartDate <= '" + strDate + @"'
-  AND DE.EndDate >= '" + strDate + @"' ");
+  AND DE.EndDate >= '" + strDate + @"' ";
 
-            IEnumerable<Dictionary<string, object>> lstSQ = db.GetDataDictionaryByQuery(query.ToString() + filter, ref strMssg);
+            IEnumerable<Dictionary<string, object>> lstSQ = db.GetDataDictionaryByQuery(query + filter, ref strMssg);
 
             if (lstSQ.Count() > 0)
             {
@@ -256,7 +256,7 @@ FROM    dbo.PHRTMABSTYP AS tabsence
                                             AND md17.EndDeduction >= '" + strDate + @"'
 WHERE   tabsence.quotadeduction = 'Y' ", EscapeSqlLiteral(_params), strDate); 
            
-            IEnumerable<Dictionary<string, object>> lstSQ = db.GetDataDictionaryByQuery(query.ToString(), ref strMssg);
+            IEnumerable<Dictionary<string, object>> lstSQ = db.GetDataDictionaryByQuery(query, ref strMssg);
 
             if (lstSQ.Count() > 0)
             {
@@ -333,7 +333,7 @@ WHERE   tabsence.quotadeduction = 'Y' ", EscapeSqlLiteral(_params), strDate);
                                               ORDER BY DateOfTask ASC "
                 , strDate, EscapeSqlLiteral(_params));
 
-            IEnumerable<Dictionary<string, object>> lstSQ = db.GetDataDictionaryByQuery(query.ToString(), ref strMssg);
+            IEnumerable<Dictionary<string, object>> lstSQ = db.GetDataDictionaryByQuery(query, ref strMssg);
 
             if (lstSQ.Count() > 0)
             {
