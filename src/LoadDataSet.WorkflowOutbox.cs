@@ -24,18 +24,18 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
         public List<Dictionary<string, object>> PDSWFOUTBOX0002(string _params)
         {
             var db = DatabaseFactory.Create();
-            SoldeVex.PriveBex.Data.Access.DataConfigSection dataConfigSection = ConfigurationManager.GetSection("SolreraDataAccess") as SoldeVex.PriveBex.Data.Access.DataConfigSection;
+            DataConfigSection dataConfigSection = ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
 
-            SoldeVex.PriveBex.Data.Access.DbAccess dbAccess = new SoldeVex.PriveBex.Data.Access.DbAccess(dataConfigSection.DatabaseType, dataConfigSection.Server, dataConfigSection.Database, dataConfigSection.User, dataConfigSection.Password);
-            List<Dictionary<string, object>> estResult = new List<Dictionary<string, object>>();
+            DbAccess dbAccess = new DbAccess(dataConfigSection.DatabaseType, dataConfigSection.Server, dataConfigSection.Database, dataConfigSection.User, dataConfigSection.Password);
+            List<Dictionary<string, object>> result = new List<Dictionary<string, object>>();
             string strErrMsg = string.Empty;
             string Date = DateConverter.Instance.DatetimeToDateStrDB8(DateTime.Now);
             StringBuilder sbQuery = new StringBuilder();
 
             StringBuilder sbQuerResult = new StringBuilder();
             List<string> lstReqID = new List<string>();
-            SoldeVex.PriveBex.Business.WorkFlow.IWorkFlow iWorkFlow = new WorkFlowImplementation();
-            SoldeVex.PriveBex.Business.WorkFlow.WorkFlowInbox inbox = new SoldeVex.PriveBex.Business.WorkFlow.WorkFlowInbox();
+            IWorkFlow iWorkFlow = new WorkFlowImplementation();
+            WorkFlowInbox inbox = new WorkFlowInbox();
 
             var token = string.Empty;
             var type = string.Empty;
@@ -58,7 +58,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                     var addressParam = resultParamSplit[i];
                     // Control entries are removed from filterParams so they never reach the
                     // where-clause builder. Their commas stay behind.
-                    filterParams = filterParams.Replace(addressParam.ToString(), "");
+                    filterParams = filterParams.Replace(addressParam, "");
 
                     var startIndex = addressParam.IndexOf("[") + 1;
                     var endIndex = addressParam.IndexOf("]");
@@ -70,14 +70,14 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                     // entry with an empty value leaves the variable unchanged.
                     if (param.Length == 2)
                     {
-                        token = param[1].ToString();
+                        token = param[1];
                     }
                 }
                 // The same parsing as for Token, used to choose which set of requests to collect.
                 if (resultParamSplit[i].Contains("ResultType"))
                 {
                     var addressParam = resultParamSplit[i];
-                    filterParams = filterParams.Replace(addressParam.ToString(), "");
+                    filterParams = filterParams.Replace(addressParam, "");
 
                     var startIndex = addressParam.IndexOf("[") + 1;
                     var endIndex = addressParam.IndexOf("]");
@@ -87,7 +87,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
 
                     if (param.Length == 2)
                     {
-                        type = param[1].ToString();
+                        type = param[1];
                     }
                 }
             }
@@ -96,7 +96,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
 
             // Without a token the user cannot be resolved, so no query is run.
             if (string.IsNullOrWhiteSpace(token))
-                return estResult;
+                return result;
 
             UserData user = UserData.GetByToken(token);
             WfUserLogin userLogin = iWorkFlow.GetUserLogin(user);
@@ -115,10 +115,10 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             // down.
             var psGetGroup = db.GetData("PCMWFCUSTGRUPAPPR", whereGroup);
 
-            List<string> sIsRole = new List<string>();
+            List<string> sRoleIds = new List<string>();
             foreach (var item in psGetGroup)
             {
-                sIsRole.Add(item["RoleID"].ToString());
+                sRoleIds.Add(item["RoleID"].ToString());
             }
 
             var sPosition = inbox.GetPositionOfEmp(userLogin.emp_id);
@@ -153,8 +153,8 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 sbQuery.AppendFormat("    AND runmain.EmpIDAs = '{0}' ", sEmpId);
                 sbQuery.Append("          AND runmain.WorkflowStatus = 'U' ");
 
-                var iDv = db.GetDataDictionaryByQuery(sbQuery.ToString(), ref strErrMsg);
-                foreach (var item in iDv)
+                var requests = db.GetDataDictionaryByQuery(sbQuery.ToString(), ref strErrMsg);
+                foreach (var item in requests)
                 {
                     lstReqID.Add(item["RegID"].ToString());
                 }
@@ -187,9 +187,8 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 sbQuery.AppendFormat(" OR ( runapv.Position = '{0}' AND '{0}' != '' ) ", sPositionSql);
                 // Every non-blank role adds an OR alternative inside the bracket that closes after
                 // the loop. With no roles, only the employee and position tests remain.
-                foreach (var item in sIsRole)
+                foreach (var sRoleId in sRoleIds)
                 {
-                    var sRoleId = item;
                     if (!string.IsNullOrWhiteSpace(sRoleId))
                     {
                         sbQuery.AppendFormat(" OR runapv.Groups = '{0}' ", sRoleId.Replace("'", "''"));
@@ -218,9 +217,8 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 sbQuery.AppendFormat(" AND ( ( runapv.EmployeeID != '{0}' ", sEmpId);
                 sbQuery.AppendFormat("     AND '{0}' != '' ) ", sEmpId);
                 sbQuery.AppendFormat(" OR ( runapv.position = '{0}' AND '{0}' != '' ) ", sPositionSql);
-                foreach (var item in sIsRole)
+                foreach (var sRoleId in sRoleIds)
                 {
-                    var sRoleId = item;
                     if (!string.IsNullOrWhiteSpace(sRoleId))
                     {
                         sbQuery.AppendFormat(" OR runapv.Groups = '{0}' ", sRoleId.Replace("'", "''"));
@@ -229,9 +227,9 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 // Closes the OR group opened at " AND ( ( runapv.EmployeeID".
                 sbQuery.Append("                           ) ");
 
-                var iDv = db.GetDataDictionaryByQuery(sbQuery.ToString(), ref strErrMsg);
+                var requests = db.GetDataDictionaryByQuery(sbQuery.ToString(), ref strErrMsg);
 
-                foreach (var item in iDv)
+                foreach (var item in requests)
                 {
                     lstReqID.Add(item["RegID"].ToString());
                 }
@@ -246,7 +244,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             if (lstReqID.Count() > 0)
             {
 
-                #region Querry Outbox
+                #region Query Outbox
                 sbQuerResult.Append(" SELECT  * FROM ( SELECT DISTINCT ");
                 sbQuerResult.Append("                        runmain.CreateDate , ");
                 sbQuerResult.Append("                        runmain.ChangeDate , ");
@@ -375,7 +373,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 wc = DictionaryData.Instance.GetWhereClauseByString(filterParams);
 
                 DbParameter[] whereClauseParameters = new DbParameter[0];
-                DbParameter[] pageingParameters = new DbParameter[0];
+                DbParameter[] outputParameters = new DbParameter[0];
                 // Values from the filter come back as parameters instead of being placed in the
                 // text. They are passed on when the query runs.
                 var sFilter = db.ConstructSQLQueryWhereClause(wc, ref whereClauseParameters);
@@ -390,10 +388,10 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 // The newest RegID comes first, assuming RegIDs sort in creation order as text.
                 sbQuerResult.Append(" ORDER BY RegID DESC ");
 
-                estResult = dbAccess.ExecuteToDictionary(whereClauseParameters, ref pageingParameters, sbQuerResult.ToString(), ref strErrMsg);
+                result = dbAccess.ExecuteToDictionary(whereClauseParameters, ref outputParameters, sbQuerResult.ToString(), ref strErrMsg);
             }
 
-            return estResult;
+            return result;
         }
     }
 }
