@@ -37,7 +37,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             List<string> li_RunID = new List<string>();
 
             IWorkFlow lo_WorkFlow = new WorkFlowImplementation();
-            WorkFlowInbox ls_Workflow = new WorkFlowInbox();
+            WorkFlowInbox lo_Inbox = new WorkFlowInbox();
 
             string ls_Error = string.Empty;
             string ls_Token = string.Empty;
@@ -51,28 +51,28 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 if (ls_splitParams[i].Contains("Token"))
                 {
                     ls_Params = ls_Params.Replace(ls_splitParams[i], "");
-                    var ls_test = ls_splitParams[i];
-                    int pFrom = ls_test.IndexOf("[") + 1;
-                    int pTo = ls_test.IndexOf("]");
-                    String result = ls_test.Substring(pFrom, pTo - pFrom);
-                    string[] ls_splitParams1 = ls_test.Split(new string[] { "[" + result + "]" }, StringSplitOptions.RemoveEmptyEntries);
+                    var ls_Entry = ls_splitParams[i];
+                    int pFrom = ls_Entry.IndexOf("[") + 1;
+                    int pTo = ls_Entry.IndexOf("]");
+                    String result = ls_Entry.Substring(pFrom, pTo - pFrom);
+                    string[] ls_splitParams1 = ls_Entry.Split(new string[] { "[" + result + "]" }, StringSplitOptions.RemoveEmptyEntries);
                     if (ls_splitParams1.Length == 2)
                     {
-                        ls_Token = ls_splitParams1[1].ToString();
+                        ls_Token = ls_splitParams1[1];
                     }
                 }
 
                 if (ls_splitParams[i].Contains("ResultType"))
                 {
                     ls_Params = ls_Params.Replace(ls_splitParams[i], "");
-                    var ls_test = ls_splitParams[i];
-                    int pFrom = ls_test.IndexOf("[") + 1;
-                    int pTo = ls_test.IndexOf("]");
-                    String result = ls_test.Substring(pFrom, pTo - pFrom);
-                    string[] ls_splitParams1 = ls_test.Split(new string[] { "[" + result + "]" }, StringSplitOptions.RemoveEmptyEntries);
+                    var ls_Entry = ls_splitParams[i];
+                    int pFrom = ls_Entry.IndexOf("[") + 1;
+                    int pTo = ls_Entry.IndexOf("]");
+                    String result = ls_Entry.Substring(pFrom, pTo - pFrom);
+                    string[] ls_splitParams1 = ls_Entry.Split(new string[] { "[" + result + "]" }, StringSplitOptions.RemoveEmptyEntries);
                     if (ls_splitParams1.Length == 2)
                     {
-                        ls_AppType = ls_splitParams1[1].ToString();
+                        ls_AppType = ls_splitParams1[1];
                     }
                 }
             }
@@ -90,12 +90,12 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             var lst_ViewAdmin = l_DatabaseAccess.GetData("PCMWFCUSTGRUPAPPR", li_where);
 
             List<string> li_RoleId = new List<string>();
-            foreach (var l_User2 in lst_ViewAdmin)
+            foreach (var l_Group in lst_ViewAdmin)
             {
-                li_RoleId.Add(l_User2["RoleID"].ToString());
+                li_RoleId.Add(l_Group["RoleID"].ToString());
             }
 
-            string lsPosition = ls_Workflow.GetPositionOfEmp(l_Login.emp_id);
+            string lsPosition = lo_Inbox.GetPositionOfEmp(l_Login.emp_id);
             string lsEmpId = EscapeSql(l_Login.emp_id);
             string lsPositionSql = EscapeSql(lsPosition);
 
@@ -113,9 +113,9 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 ls_SQL.AppendFormat("  WHERE runmain.EmpIDCreate != '{0}' ", lsEmpId);   //--Cek If Requester not equals Approver
                 ls_SQL.AppendFormat("    AND runmain.EmpIDAs = '{0}' ", lsEmpId); //--Cek If OnBehalfof equals Approver
                 ls_SQL.Append("          AND runmain.WorkflowStatus = 'F' ");
-                var Listdatax = l_DatabaseAccess.GetDataDictionaryByQuery(ls_SQL.ToString(), ref ls_Error);
+                var li_Requests = l_DatabaseAccess.GetDataDictionaryByQuery(ls_SQL.ToString(), ref ls_Error);
 
-                foreach (var item in Listdatax)
+                foreach (var item in li_Requests)
                 {
                     li_RunID.Add(item["RegID"].ToString());
                 }
@@ -144,9 +144,8 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 ls_SQL.AppendFormat("  OR ( runapv.Position = '{0}' ", lsPositionSql);
                 ls_SQL.AppendFormat("       AND '{0}' != '' ", lsPositionSql);
                 ls_SQL.Append("                 ) ");
-                foreach (string Role in li_RoleId)
+                foreach (string RoleId in li_RoleId)
                 {
-                    string RoleId = Role;
                     if (!string.IsNullOrWhiteSpace(RoleId))
                     {
                         ls_SQL.AppendFormat(" OR runapv.Groups = '{0}' ", EscapeSql(RoleId));
@@ -178,9 +177,8 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 ls_SQL.AppendFormat("   OR ( runapv.Position = '{0}' ", lsPositionSql);
                 ls_SQL.AppendFormat("       AND '{0}' != '' ", lsPositionSql);
                 ls_SQL.Append("             ) ");
-                foreach (string Role in li_RoleId)
+                foreach (string RoleId in li_RoleId)
                 {
-                    string RoleId = Role;
                     if (!string.IsNullOrWhiteSpace(RoleId))
                     {
                         ls_SQL.AppendFormat(" OR runapv.Groups = '{0}' ", EscapeSql(RoleId));
@@ -188,9 +186,9 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 }
                 ls_SQL.Append("                    ) ");
 
-                var Listdatax = l_DatabaseAccess.GetDataDictionaryByQuery(ls_SQL.ToString(), ref ls_Error);
+                var li_Requests = l_DatabaseAccess.GetDataDictionaryByQuery(ls_SQL.ToString(), ref ls_Error);
 
-                foreach (var item in Listdatax)
+                foreach (var item in li_Requests)
                 {
                     li_RunID.Add(item["RegID"].ToString());
                 }
@@ -293,10 +291,10 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 List<WhereClause> liWhere = new List<WhereClause>();
                 liWhere = DictionaryData.Instance.GetWhereClauseByString(ls_Params);
 
-                DbParameter[] parout1 = new DbParameter[0];
-                DbParameter[] parout2 = new DbParameter[0];
+                DbParameter[] li_WhereParams = new DbParameter[0];
+                DbParameter[] li_OutputParams = new DbParameter[0];
 
-                var ls_whereClause = l_DatabaseAccess.ConstructSQLQueryWhereClause(liWhere, ref parout1);
+                var ls_whereClause = l_DatabaseAccess.ConstructSQLQueryWhereClause(liWhere, ref li_WhereParams);
 
                 if (liWhere.Count > 0)
                 {
@@ -305,7 +303,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
 
                 ls_Final.Append(" ORDER BY RegID DESC ");
 
-                li_ret = dbAccess.ExecuteToDictionary(parout1, ref parout2, ls_Final.ToString(), ref ls_Error);
+                li_ret = dbAccess.ExecuteToDictionary(li_WhereParams, ref li_OutputParams, ls_Final.ToString(), ref ls_Error);
             }
             if (ls_Error != "")
             {
@@ -375,7 +373,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 dataConfigSection.User, dataConfigSection.Password);
 
             List<WhereClause> whereclause = new List<WhereClause>();
-            string ls_where = "";
+            string ls_Error = "";
 
             string[] splitter = _params.Split(new char[] { ',' });
 
@@ -389,9 +387,9 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                                          AND md2.EmployeeID = '" + EscapeSql(splitter[0]) + @"'
                                          AND md2.EndDate >= '" + EscapeSql(splitter[1]) + @"'";
 
-            var li_CostType1 = l_DatabaseAccess.GetDataDictionaryByQuery(ls_query, ref ls_where);
-            if (li_CostType1.Count() > 0)
-                liRet = li_CostType1.ToList();
+            var li_Result = l_DatabaseAccess.GetDataDictionaryByQuery(ls_query, ref ls_Error);
+            if (li_Result.Count() > 0)
+                liRet = li_Result.ToList();
             return liRet;
         }
 
@@ -406,31 +404,31 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 dataConfigSection.User, dataConfigSection.Password);
 
             List<WhereClause> whereclause = new List<WhereClause>();
-            string ls_where = "";
+            string ls_Error = "";
 
             string[] splitter = _params.Split(new char[] { ',' });
 
-            Dictionary<string, object> kamret = GetEmployeeGradeClass(_params).FirstOrDefault();
-            if (kamret == null)
+            Dictionary<string, object> gradeClass = GetEmployeeGradeClass(_params).FirstOrDefault();
+            if (gradeClass == null)
                 return lsRet;
 
             string ls_query = @" SELECT  *
                                    FROM    PHRTVTOEMP
                                    WHERE   ( PayrollClass = '*'
-                                             OR PayrollClass = '" + EscapeSql(kamret["PayrollClass"].ToString()) + @"'
+                                             OR PayrollClass = '" + EscapeSql(gradeClass["PayrollClass"].ToString()) + @"'
                                           )
                                           AND ( PayrollGrade = '*'
-                                                 OR PayrollGrade = '" + EscapeSql(kamret["PayrollGrade"].ToString()) + @"'
+                                                 OR PayrollGrade = '" + EscapeSql(gradeClass["PayrollGrade"].ToString()) + @"'
                                                ) " +
                                 @" AND ( CompanyID = '*'
-                                                 OR CompanyID = '" + EscapeSql(kamret["CompanyID"].ToString()) + @"'
+                                                 OR CompanyID = '" + EscapeSql(gradeClass["CompanyID"].ToString()) + @"'
                                                )   " +
                                 @"   AND StartDate <= '" + EscapeSql(splitter[1]) + @"'
                                                AND EndDate >= '" + EscapeSql(splitter[1]) + "'";
 
-            var li_CostType1 = l_DatabaseAccess.GetDataDictionaryByQuery(ls_query, ref ls_where);
-            if (li_CostType1.Count() > 0)
-                lsRet = li_CostType1.ToList();
+            var li_Result = l_DatabaseAccess.GetDataDictionaryByQuery(ls_query, ref ls_Error);
+            if (li_Result.Count() > 0)
+                lsRet = li_Result.ToList();
             return lsRet;
         }
 
@@ -445,7 +443,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 dataConfigSection.User, dataConfigSection.Password);
 
             List<WhereClause> whereclause = new List<WhereClause>();
-            string ls_where = "";
+            string ls_Error = "";
 
             string[] splitter = _params.Split(new char[] { ',' });
 
@@ -461,9 +459,9 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                                          AND md2.EmployeeID = '" + EscapeSql(splitter[0]) + @"'
                                          AND md2.EndDate >= '" + EscapeSql(splitter[1]) + "'";
 
-            var li_CostType1 = l_DatabaseAccess.GetDataDictionaryByQuery(ls_query, ref ls_where);
-            if (li_CostType1.Count() > 0)
-                liRet = li_CostType1.ToList();
+            var li_Result = l_DatabaseAccess.GetDataDictionaryByQuery(ls_query, ref ls_Error);
+            if (li_Result.Count() > 0)
+                liRet = li_Result.ToList();
             return liRet;
         }
 
@@ -478,27 +476,27 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 dataConfigSection.User, dataConfigSection.Password);
 
             List<WhereClause> whereclause = new List<WhereClause>();
-            string ls_where = "";
+            string ls_Error = "";
 
             string[] splitter = _params.Split(new char[] { ',' });
-            Dictionary<string, object> kamret = GetEmployeeGradeClass(_params).FirstOrDefault();
-            Dictionary<string, object> kamretMD = GetEmployeeGradeClassMD(_params).FirstOrDefault();
-            if (kamretMD == null)
+            Dictionary<string, object> gradeClass = GetEmployeeGradeClass(_params).FirstOrDefault();
+            Dictionary<string, object> gradeClassMD = GetEmployeeGradeClassMD(_params).FirstOrDefault();
+            if (gradeClassMD == null)
                 return lsRet;
 
             string ls_query = @" SELECT  *
                                FROM    dbo.phrtvtoroute WITH ( NOLOCK )
-                               WHERE   (CompanyID = '" + EscapeSql(kamretMD["CompanyID"].ToString()) + @"' OR CompanyID='*')
+                               WHERE   (CompanyID = '" + EscapeSql(gradeClassMD["CompanyID"].ToString()) + @"' OR CompanyID='*')
                                        AND( Currency = '" + EscapeSql(splitter[3]) + @"')
                                        AND( TravelType = '" + EscapeSql(splitter[2]) + @"' OR TravelType='*')
-                                       AND( TravelGrade  = '" + EscapeSql(kamretMD["TravelGrade"].ToString()) + @"' OR TravelGrade='*')
-                                       AND( TravelClass ='" + EscapeSql(kamretMD["TravelClass"].ToString()) + @"' OR TravelClass='*')
+                                       AND( TravelGrade  = '" + EscapeSql(gradeClassMD["TravelGrade"].ToString()) + @"' OR TravelGrade='*')
+                                       AND( TravelClass ='" + EscapeSql(gradeClassMD["TravelClass"].ToString()) + @"' OR TravelClass='*')
                                        AND StartDate <= '" + EscapeSql(splitter[1]) + @"'
                                        AND EndDate >= '" + EscapeSql(splitter[1]) + "'";
 
-            var li_CostType1 = l_DatabaseAccess.GetDataDictionaryByQuery(ls_query, ref ls_where);
-            if (li_CostType1.Count() > 0)
-                lsRet = li_CostType1.ToList();
+            var li_Result = l_DatabaseAccess.GetDataDictionaryByQuery(ls_query, ref ls_Error);
+            if (li_Result.Count() > 0)
+                lsRet = li_Result.ToList();
             return lsRet;
         }
 
@@ -513,26 +511,26 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 dataConfigSection.User, dataConfigSection.Password);
 
             List<WhereClause> whereclause = new List<WhereClause>();
-            string ls_where = "";
+            string ls_Error = "";
 
             string[] splitter = _params.Split(new char[] { ',' });
-            Dictionary<string, object> kamret = GetEmployeeGradeClass(_params).FirstOrDefault();
-            Dictionary<string, object> kamretMD = GetEmployeeGradeClassMD(_params).FirstOrDefault();
-            if (kamretMD == null)
+            Dictionary<string, object> gradeClass = GetEmployeeGradeClass(_params).FirstOrDefault();
+            Dictionary<string, object> gradeClassMD = GetEmployeeGradeClassMD(_params).FirstOrDefault();
+            if (gradeClassMD == null)
                 return lsRet;
 
             string ls_query = @" SELECT  *
                                FROM    dbo.PHRTVTOACCOM WITH ( NOLOCK )
-                              WHERE   (CompanyID = '" + EscapeSql(kamretMD["CompanyID"].ToString()) + @"' OR CompanyID='*')
+                              WHERE   (CompanyID = '" + EscapeSql(gradeClassMD["CompanyID"].ToString()) + @"' OR CompanyID='*')
                                        AND( Currency = '" + EscapeSql(splitter[3]) + @"')
                                        AND( TravelType = '" + EscapeSql(splitter[2]) + @"' OR TravelType='*')
-                                       AND( TravelGrade  = '" + EscapeSql(kamretMD["TravelGrade"].ToString()) + @"' OR TravelGrade='*')
-                                       AND( TravelClass ='" + EscapeSql(kamretMD["TravelClass"].ToString()) + @"' OR TravelClass='*')
+                                       AND( TravelGrade  = '" + EscapeSql(gradeClassMD["TravelGrade"].ToString()) + @"' OR TravelGrade='*')
+                                       AND( TravelClass ='" + EscapeSql(gradeClassMD["TravelClass"].ToString()) + @"' OR TravelClass='*')
                                        AND StartDate <= '" + EscapeSql(splitter[1]) + @"'
                                        AND EndDate >= '" + EscapeSql(splitter[1]) + "'";
-            var li_CostType1 = l_DatabaseAccess.GetDataDictionaryByQuery(ls_query, ref ls_where);
-            if (li_CostType1.Count() > 0)
-                lsRet = li_CostType1.ToList();
+            var li_Result = l_DatabaseAccess.GetDataDictionaryByQuery(ls_query, ref ls_Error);
+            if (li_Result.Count() > 0)
+                lsRet = li_Result.ToList();
             return lsRet;
         }
     }
