@@ -24,7 +24,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
         public List<Dictionary<string, object>> PDSTVCOSTTYPE(string _params) {
             List<Dictionary<string, object>> _rs = new List<Dictionary<string, object>>();
 
-            IDatabase a = DatabaseFactory.Create();
+            IDatabase db = DatabaseFactory.Create();
             DataConfigSection config1 = ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
             DbAccess dbAccess2 = new DbAccess(config1.DatabaseType, config1.Server, config1.Database, config1.User, config1.Password);
             List<WhereClause> wc = new List<WhereClause>();
@@ -41,7 +41,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
 
             string _Qry = @" SELECT  CostType        FROM    dbo.PHRTVTOCOST WITH ( NOLOCK )       WHERE   (CompanyID = '" + EscapeSqlLiteral(_dicGC["CompanyID"].ToString()) + @"' OR CompanyID='*')                AND( TravelType = '" + EscapeSqlLiteral(values[2]) + @"' OR TravelType='*')                AND( TravelGrade  = '" + EscapeSqlLiteral(_dicGC["TravelGrade"].ToString()) + @"' OR TravelGrade='*')                AND( TravelClass ='" + EscapeSqlLiteral(_dicGC["TravelClass"].ToString()) + @"' OR TravelClass='*')                AND StartDate <= '" + EscapeSqlLiteral(values[1]) + @"'                AND EndDate >= '" + EscapeSqlLiteral(values[1]) + @"' GROUP BY CostType ";
                 
-            IEnumerable<Dictionary<string, object>> _ds = a.GetDataDictionaryByQuery(_Qry, ref error);
+            IEnumerable<Dictionary<string, object>> _ds = db.GetDataDictionaryByQuery(_Qry, ref error);
             if (_ds.Count() > 0) {
                 int i = 0;
                 foreach (Dictionary<string, object> da in _ds) {
@@ -56,7 +56,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
             if (_costType != "") {
                 _Qry = @"SELECT * FROM PHRTVCOSTYP WITH ( NOLOCK ) WHERE CostType IN("+ _costType +")";
 
-                IEnumerable<Dictionary<string, object>> _dtc = a.GetDataDictionaryByQuery(_Qry, ref error);
+                IEnumerable<Dictionary<string, object>> _dtc = db.GetDataDictionaryByQuery(_Qry, ref error);
 
                 if (_dtc.Count() > 0) {
                     _rs = _dtc.ToList();
@@ -70,7 +70,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
         public List<Dictionary<string, object>> PDSTVCOSTCURR(string _params) {
             List<Dictionary<string, object>> _rs = new List<Dictionary<string, object>>();
 
-            IDatabase a = DatabaseFactory.Create();
+            IDatabase db = DatabaseFactory.Create();
             DataConfigSection config1 = ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
             DbAccess dbAccess2 = new DbAccess(config1.DatabaseType, config1.Server, config1.Database, config1.User, config1.Password);
             List<WhereClause> wc = new List<WhereClause>();
@@ -87,7 +87,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
 
             string _Qry = @" SELECT  Currency        FROM    dbo.PHRTVTOCOST WITH ( NOLOCK )       WHERE   (CompanyID = '" + EscapeSqlLiteral(_dicGC["CompanyID"].ToString()) + @"' OR CompanyID='*')                AND( TravelType = '" + EscapeSqlLiteral(values[2]) + @"' OR TravelType='*')                AND( TravelGrade  = '" + EscapeSqlLiteral(_dicGC["TravelGrade"].ToString()) + @"' OR TravelGrade='*')                AND( TravelClass ='" + EscapeSqlLiteral(_dicGC["TravelClass"].ToString()) + @"' OR TravelClass='*')                AND StartDate <= '" + EscapeSqlLiteral(values[1]) + @"'                AND EndDate >= '" + EscapeSqlLiteral(values[1]) + @"' GROUP BY Currency ";
                 
-            IEnumerable<Dictionary<string, object>> _ds = a.GetDataDictionaryByQuery(_Qry, ref error);
+            IEnumerable<Dictionary<string, object>> _ds = db.GetDataDictionaryByQuery(_Qry, ref error);
             if (_ds.Count() > 0) {
                 int i = 0;
                 foreach (Dictionary<string, object> da in _ds) {
@@ -102,7 +102,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
             if (_currency != "") {
                 _Qry = @"SELECT * FROM PHRPYCURR WITH ( NOLOCK ) WHERE Currency IN(" + _currency + ")";
 
-                IEnumerable<Dictionary<string, object>> _dtc = a.GetDataDictionaryByQuery(_Qry, ref error);
+                IEnumerable<Dictionary<string, object>> _dtc = db.GetDataDictionaryByQuery(_Qry, ref error);
 
                 if (_dtc.Count() > 0) {
                     _rs = _dtc.ToList();
@@ -113,7 +113,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
         public List<Dictionary<string, object>> PDSTVCOSTRATE(string _params) {
             List<Dictionary<string, object>> _rs = new List<Dictionary<string, object>>();
 
-            IDatabase a = DatabaseFactory.Create();
+            IDatabase db = DatabaseFactory.Create();
             DataConfigSection config1 = ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
             DbAccess dbAccess2 = new DbAccess(config1.DatabaseType, config1.Server, config1.Database, config1.User, config1.Password);
             List<WhereClause> wc = new List<WhereClause>();
@@ -129,7 +129,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
 
             string _Qry = @" SELECT  *        FROM    dbo.PHRTVTOCOST WITH ( NOLOCK )       WHERE   (CompanyID = '" + EscapeSqlLiteral(_dicGC["CompanyID"].ToString()) + @"' OR CompanyID='*')                AND( Currency = '" + EscapeSqlLiteral(values[3]) + @"')                AND( TravelType = '" + EscapeSqlLiteral(values[2]) + @"' OR TravelType='*')                AND( TravelGrade  = '" + EscapeSqlLiteral(_dicGC["TravelGrade"].ToString()) + @"' OR TravelGrade='*')                AND( TravelClass ='" + EscapeSqlLiteral(_dicGC["TravelClass"].ToString()) + @"' OR TravelClass='*')                AND( CostType ='" + EscapeSqlLiteral(values[4]) + @"' )                AND StartDate <= '" + EscapeSqlLiteral(values[1]) + @"'                AND EndDate >= '" + EscapeSqlLiteral(values[1]) + @"'";
                 
-            IEnumerable<Dictionary<string, object>> _ds = a.GetDataDictionaryByQuery(_Qry, ref error);
+            IEnumerable<Dictionary<string, object>> _ds = db.GetDataDictionaryByQuery(_Qry, ref error);
             if (_ds.Count() > 0) {
                 _rs = _ds.ToList();
             }
@@ -138,7 +138,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
         public List<Dictionary<string, object>> PDSBNMEDTREATTYP(string _params) {
             List<Dictionary<string, object>> _rs = new List<Dictionary<string, object>>();
 
-            IDatabase a = DatabaseFactory.Create();
+            IDatabase db = DatabaseFactory.Create();
             DataConfigSection config1 = ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
             DbAccess dbAccess2 = new DbAccess(config1.DatabaseType, config1.Server, config1.Database, config1.User, config1.Password);
             List<WhereClause> wc = new List<WhereClause>();
@@ -152,12 +152,12 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
 
             string _Qry = @" SELECT DISTINCT                   md2.CompanyID,                   md3.PayrollType,                   md3.PayrollArea,                   md3.PayrollClass,                   md3.PayrollGrade           FROM    dbo.PHRPA0002 AS md2 WITH ( NOLOCK )                   LEFT JOIN dbo.PHRPA0003 AS md3 WITH ( NOLOCK ) ON md2.EmployeeID = md3.EmployeeID           WHERE   md2.EmployeeID = '" + EscapeSqlLiteral(values[0]) + @"'                   AND md2.EmployeeStatus = '01'                   AND md2.StartDate <= '" + EscapeSqlLiteral(values[1]) + @"'                   AND md2.EndDate >= '" + EscapeSqlLiteral(values[1]) + @"'";
 
-            IEnumerable<Dictionary<string, object>> _empGrade = a.GetDataDictionaryByQuery(_Qry, ref error);
+            IEnumerable<Dictionary<string, object>> _empGrade = db.GetDataDictionaryByQuery(_Qry, ref error);
             if (_empGrade.Count() > 0) {
                 Dictionary<string, object> _dataEMPG = _empGrade.ToList().FirstOrDefault();
                 _Qry = @" SELECT  DISTINCT TreatmentType      FROM    dbo.PHRBNMEDTREATPLAF AS p WITH ( NOLOCK )      WHERE (p.CompanyID='*' OR p.CompanyID='" + EscapeSqlLiteral(_dataEMPG["CompanyID"]) + @"')      AND (p.PayType='*' OR p.PayType='" + EscapeSqlLiteral(_dataEMPG["PayrollType"]) + @"')      AND (p.PayArea='*' OR p.PayArea='" + EscapeSqlLiteral(_dataEMPG["PayrollArea"]) + @"')      AND (p.PayClass='*' OR p.PayClass='" + EscapeSqlLiteral(_dataEMPG["PayrollClass"]) + @"')      AND (p.PayGrade='*' OR p.PayGrade='" + EscapeSqlLiteral(_dataEMPG["PayrollGrade"]) + @"')      AND p.StartDate <= '" + EscapeSqlLiteral(values[1]) + @"'      AND p.EndDate >= '" + EscapeSqlLiteral(values[1]) + @"'      GROUP BY TreatmentType ";
                         
-                IEnumerable<Dictionary<string, object>> _plan = a.GetDataDictionaryByQuery(_Qry, ref error);
+                IEnumerable<Dictionary<string, object>> _plan = db.GetDataDictionaryByQuery(_Qry, ref error);
                 if (_plan.Count() > 0) {
                     int i = 0;
                     foreach (Dictionary<string, object> da in _plan) {
@@ -169,7 +169,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
                         i = i + 1;
                     }
                     _Qry = @" SELECT  *        FROM    dbo.PHRBNMEDTREATTYP AS p WITH ( NOLOCK )        WHERE   TreatmentType IN ( " + _treatment + @" )                AND p.StartDate <= '" + EscapeSqlLiteral(values[1]) + @"'                AND p.EndDate >= '" + EscapeSqlLiteral(values[1]) + @"' ";
-                    IEnumerable<Dictionary<string, object>> _dtc = a.GetDataDictionaryByQuery(_Qry, ref error);
+                    IEnumerable<Dictionary<string, object>> _dtc = db.GetDataDictionaryByQuery(_Qry, ref error);
 
                     if (_dtc.Count() > 0) {
                         _rs = _dtc.ToList();
@@ -183,13 +183,13 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
         public List<Dictionary<string, object>> PDSBNMEDFAMCAT(string _params) {
             List<Dictionary<string, object>> _rs = new List<Dictionary<string, object>>();
 
-            IDatabase a = DatabaseFactory.Create();
+            IDatabase db = DatabaseFactory.Create();
             DataConfigSection config1 = ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
             DbAccess dbAccess2 = new DbAccess(config1.DatabaseType, config1.Server, config1.Database, config1.User, config1.Password);
             List<WhereClause> wc = new List<WhereClause>();
 
             string error = "";
-            string _treatment = "";
+            string _medicalFamily = "";
 
             string[] values = _params.Split(new char[] { ',' });
             Dictionary<string, object> _dic = GetEmployeeGradeClass(_params).FirstOrDefault();
@@ -197,24 +197,24 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
 
             string _Qry = @" SELECT DISTINCT                   md2.CompanyID,                   md3.PayrollType,                   md3.PayrollArea,                   md3.PayrollClass,                   md3.PayrollGrade           FROM    dbo.PHRPA0002 AS md2 WITH ( NOLOCK )                   LEFT JOIN dbo.PHRPA0003 AS md3 WITH ( NOLOCK ) ON md2.EmployeeID = md3.EmployeeID           WHERE   md2.EmployeeID = '" + EscapeSqlLiteral(values[0]) + @"'                   AND md2.EmployeeStatus = '01'                   AND md2.StartDate <= '" + EscapeSqlLiteral(values[1]) + @"'                   AND md2.EndDate >= '" + EscapeSqlLiteral(values[1]) + @"'";
 
-            IEnumerable<Dictionary<string, object>> _empGrade = a.GetDataDictionaryByQuery(_Qry, ref error);
+            IEnumerable<Dictionary<string, object>> _empGrade = db.GetDataDictionaryByQuery(_Qry, ref error);
             if (_empGrade.Count() > 0) {
                 Dictionary<string, object> _dataEMPG = _empGrade.ToList().FirstOrDefault();
                 _Qry = @" SELECT  DISTINCT MedicalFamily      FROM    dbo.PHRBNMEDTREATPLAF AS p WITH ( NOLOCK )      WHERE (p.CompanyID='*' OR p.CompanyID='" + EscapeSqlLiteral(_dataEMPG["CompanyID"]) + @"')      AND (p.PayType='*' OR p.PayType='" + EscapeSqlLiteral(_dataEMPG["PayrollType"]) + @"')      AND (p.PayArea='*' OR p.PayArea='" + EscapeSqlLiteral(_dataEMPG["PayrollArea"]) + @"')      AND (p.PayClass='*' OR p.PayClass='" + EscapeSqlLiteral(_dataEMPG["PayrollClass"]) + @"')      AND (p.PayGrade='*' OR p.PayGrade='" + EscapeSqlLiteral(_dataEMPG["PayrollGrade"]) + @"')      AND p.StartDate <= '" + EscapeSqlLiteral(values[1]) + @"'      AND p.EndDate >= '" + EscapeSqlLiteral(values[1]) + @"'      AND p.TreatmentType = '" + EscapeSqlLiteral(values[2]) + @"'      GROUP BY MedicalFamily ";
                         
-                IEnumerable<Dictionary<string, object>> _plan = a.GetDataDictionaryByQuery(_Qry, ref error);
+                IEnumerable<Dictionary<string, object>> _plan = db.GetDataDictionaryByQuery(_Qry, ref error);
                 if (_plan.Count() > 0) {
                     int i = 0;
                     foreach (Dictionary<string, object> da in _plan) {
                         if (i == 0) {
-                            _treatment = "'" + EscapeSqlLiteral(da["MedicalFamily"].ToString()) + "'";
+                            _medicalFamily = "'" + EscapeSqlLiteral(da["MedicalFamily"].ToString()) + "'";
                         } else {
-                            _treatment = _treatment + ",'" + EscapeSqlLiteral(da["MedicalFamily"].ToString()) + "'";
+                            _medicalFamily = _medicalFamily + ",'" + EscapeSqlLiteral(da["MedicalFamily"].ToString()) + "'";
                         }
                         i = i + 1;
                     }
-                    _Qry = @" SELECT  *        FROM    dbo.PHRBNMEDFAMCAT AS p WITH ( NOLOCK )        WHERE   MedicalFamily IN ( " + _treatment + @" )                AND p.StartDate <= '" + EscapeSqlLiteral(values[1]) + @"'                AND p.EndDate >= '" + EscapeSqlLiteral(values[1]) + @"' ";
-                    IEnumerable<Dictionary<string, object>> _dtc = a.GetDataDictionaryByQuery(_Qry, ref error);
+                    _Qry = @" SELECT  *        FROM    dbo.PHRBNMEDFAMCAT AS p WITH ( NOLOCK )        WHERE   MedicalFamily IN ( " + _medicalFamily + @" )                AND p.StartDate <= '" + EscapeSqlLiteral(values[1]) + @"'                AND p.EndDate >= '" + EscapeSqlLiteral(values[1]) + @"' ";
+                    IEnumerable<Dictionary<string, object>> _dtc = db.GetDataDictionaryByQuery(_Qry, ref error);
 
                     if (_dtc.Count() > 0) {
                         _rs = _dtc.ToList();
