@@ -36,13 +36,13 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
         {
             List<Dictionary<string, object>> _return = new List<Dictionary<string, object>>();
             string _query = "";
-            string _searchResult = "";
+            string _error = "";
             IDatabase _db = DatabaseFactory.Create();
             DataConfigSection _dataConfig = ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
             DbAccess _dbAccess = new DbAccess(_dataConfig.DatabaseType, _dataConfig.Server,
                             _dataConfig.Database, _dataConfig.User, _dataConfig.Password);
             List<WhereClause> _whereClause = new List<WhereClause>();
-            string _medicalFamily = "";
+            string _claimTreatmentType = "";
             string _treatmentType = "";
             string[] _param = _params.Split(',');
             // _sqlParam holds quote-doubled copies for text pasted into SQL. _param keeps the raw
@@ -67,7 +67,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                         AND md2.StartDate <= '" + _sqlParam[1] + @"'
                         AND md2.EndDate >= '" + _sqlParam[1] + @"'";
 
-            var _employee = _db.GetDataDictionaryByQuery(_query, ref _searchResult);
+            var _employee = _db.GetDataDictionaryByQuery(_query, ref _error);
             // Each stage runs only if the one before it returned rows, so an IN list is never
             // built empty.
             if (_employee.Count() > 0)
@@ -79,20 +79,19 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                     Operator = WhereClauseOperator.Equal,
                     TargetValue = _param[2]
                 });
-                var _medicalfamilyclaim = _db.GetData("PHRBNMEDTREATTYP", _whereClause);
-                if (_medicalfamilyclaim.Count() > 0)
+                var _claimTreatments = _db.GetData("PHRBNMEDTREATTYP", _whereClause);
+                if (_claimTreatments.Count() > 0)
                 {
-                    _medicalFamily = "";
+                    _claimTreatmentType = "";
                     int _index = 0;
                     // Builds a quoted IN list. For rows A and B it gives 'A','B'. Duplicates are
                     // kept, which IN ignores.
-                    foreach (var _log in _medicalfamilyclaim)
+                    foreach (var _r in _claimTreatments)
                     {
-                        var _r = _log;
                         if (_index == 0)
-                            _medicalFamily = "'" + EscapeSqlText(_r["TreatmentType"].ToString()) + "'";
+                            _claimTreatmentType = "'" + EscapeSqlText(_r["TreatmentType"].ToString()) + "'";
                         else
-                            _medicalFamily = _medicalFamily + ",'" + EscapeSqlText(_r["TreatmentType"].ToString()) + "'";
+                            _claimTreatmentType = _claimTreatmentType + ",'" + EscapeSqlText(_r["TreatmentType"].ToString()) + "'";
                         _index++;
                     }
                     var _empinfo = _employee.FirstOrDefault();
@@ -108,15 +107,14 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 AND (p.PayType ='*' OR p.PayType ='" + EscapeSqlText(_empinfo["PayrollType"]) + @"')
                 AND (p.PayClass='*' OR p.PayClass='" + EscapeSqlText(_empinfo["PayrollClass"]) + @"')
                 AND (p.PayGrade='*' OR p.PayGrade='" + EscapeSqlText(_empinfo["PayrollGrade"]) + @"')
-                AND (p.TreatmentType IN (" + _medicalFamily + "))";
-                    var _listcover = _db.GetDataDictionaryByQuery(_query, ref _searchResult);
+                AND (p.TreatmentType IN (" + _claimTreatmentType + "))";
+                    var _listcover = _db.GetDataDictionaryByQuery(_query, ref _error);
                     if (_listcover.Count() > 0)
                     {
                         _treatmentType = "";
                         _index = 0;
-                        foreach (var _log in _listcover)
+                        foreach (var _t in _listcover)
                         {
-                            var _t = _log;
                             if (_index == 0) _treatmentType = "'" + EscapeSqlText(_t["TreatmentType"].ToString()) + "'";
                             else _treatmentType = _treatmentType + ",'" + EscapeSqlText(_t["TreatmentType"].ToString()) + "'";
                             _index++;
@@ -128,7 +126,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
         WHERE   TreatmentType IN ( " + _treatmentType + @" )
                 AND p.StartDate <= '" + _sqlParam[1] + @"'
                 AND p.EndDate >= '" + _sqlParam[1] + @"' ";
-                        var _type = _db.GetDataDictionaryByQuery(_query, ref _searchResult);
+                        var _type = _db.GetDataDictionaryByQuery(_query, ref _error);
                         if (_type.Count() > 0)
                         {
                             _return = _type.ToList();
@@ -185,10 +183,10 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                     // treatment type the rule concerns. Without such a row, or if Value1 is empty,
                     // the list is returned unchanged.
                     string _value2 = Convert.ToString(_db.GetData("PCMEPGENPARAM", _whereClause).FirstOrDefault()?["Value1"]);
-                    string _melahirkan = "";
+                    string _birthGender = "";
                     if (_value2 != null && _value2 != "")
                     {
-                        string _treatmentttype = _value2;
+                        string _birthTreatmentType = _value2;
                         _whereClause.Clear();
                         _whereClause.Add(new WhereClause()
                         {
@@ -210,7 +208,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                         });
                         // BNGENDERMELAHIRKAN Value1 is the gender the rule targets. It is compared
                         // to the employee's Gender by exact, case-sensitive string equality.
-                        _melahirkan = Convert.ToString(_db.GetData("PCMEPGENPARAM", _whereClause).FirstOrDefault()?["Value1"]);
+                        _birthGender = Convert.ToString(_db.GetData("PCMEPGENPARAM", _whereClause).FirstOrDefault()?["Value1"]);
                         _whereClause.Clear();
                         _whereClause.Add(new WhereClause()
                         {
@@ -237,10 +235,10 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                         // When the genders match, the list is reduced to only the rows of the
                         // configured treatment type. That may leave it empty if that type was not
                         // among them. Otherwise the list is left as is.
-                        if (_gender == _melahirkan)
+                        if (_gender == _birthGender)
                         {
                             var _filter = from t in _return
-                                          where t["TreatmentType"].ToString() == _treatmentttype
+                                          where t["TreatmentType"].ToString() == _birthTreatmentType
                                           select t;
                             _return = _filter.ToList();
                         }
@@ -260,7 +258,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
         {
             List<Dictionary<string, object>> _return = new List<Dictionary<string, object>>();
             string _query = "";
-            string _searchResult = "";
+            string _error = "";
             IDatabase _db = DatabaseFactory.Create();
             DataConfigSection _dataConfig = ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
             DbAccess _dbAccess = new DbAccess(_dataConfig.DatabaseType, _dataConfig.Server,
@@ -284,7 +282,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                         AND md2.StartDate <= '" + _sqlParam[1] + @"'
                         AND md2.EndDate >= '" + _sqlParam[1] + @"'";
 
-            var _employee = _db.GetDataDictionaryByQuery(_query, ref _searchResult);
+            var _employee = _db.GetDataDictionaryByQuery(_query, ref _error);
             if (_employee.Count() > 0)
             {
                 var _empinfo = _employee.FirstOrDefault();
@@ -300,15 +298,14 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 AND (p.PayClass='*' OR p.PayClass='" + EscapeSqlText(_empinfo["PayrollClass"]) + @"')
                 AND (p.PayGrade='*' OR p.PayGrade='" + EscapeSqlText(_empinfo["PayrollGrade"]) + @"')
                 AND (p.TreatmentType IN ('" + _sqlParam[2] + "'))";
-                var _listcover = _db.GetDataDictionaryByQuery(_query, ref _searchResult);
+                var _listcover = _db.GetDataDictionaryByQuery(_query, ref _error);
                 if (_listcover.Count() > 0)
                 {
                     int _index = 0;
                     // Collects the MedicalFamily of every matching cover row into a quoted IN
                     // list, e.g. 'F1','F2'.
-                    foreach (var _log in _listcover)
+                    foreach (var _t in _listcover)
                     {
-                        var _t = _log;
                         if (_index == 0) _medicalFamily = "'" + EscapeSqlText(_t["MedicalFamily"].ToString()) + "'";
                         else _medicalFamily = _medicalFamily + ",'" + EscapeSqlText(_t["MedicalFamily"].ToString()) + "'";
                         _index++;
@@ -320,7 +317,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
         WHERE   MedicalFamily IN ( " + _medicalFamily + @" )
                 AND p.StartDate <= '" + _sqlParam[1] + @"'
                 AND p.EndDate >= '" + _sqlParam[1] + @"' ";
-                    var _type = _db.GetDataDictionaryByQuery(_query, ref _searchResult);
+                    var _type = _db.GetDataDictionaryByQuery(_query, ref _error);
                     if (_type.Count() > 0)
                     {
                         _return = _type.ToList();
@@ -358,10 +355,10 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             {
                 _queryBuilder.Append(_where);
             }
-            string _searchResult = "";
+            string _error = "";
             // _sqlParameter must be the array filled by ConstructSQLQueryWhereClause, so the
             // placeholders in _where get their values.
-            _result = _dbAccess.ExecuteToDictionary(_sqlParameter, ref _localparams, _queryBuilder.ToString(), ref _searchResult);
+            _result = _dbAccess.ExecuteToDictionary(_sqlParameter, ref _localparams, _queryBuilder.ToString(), ref _error);
             return _result;
         }
         /// <summary>
@@ -373,13 +370,13 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
         {
             List<Dictionary<string, object>> _return = new List<Dictionary<string, object>>();
             string _query = "";
-            string _searchResult = "";
+            string _error = "";
             IDatabase _db = DatabaseFactory.Create();
             DataConfigSection _dataConfig = ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
             DbAccess _dbAccess = new DbAccess(_dataConfig.DatabaseType, _dataConfig.Server,
                             _dataConfig.Database, _dataConfig.User, _dataConfig.Password);
             List<WhereClause> _whereClause = new List<WhereClause>();
-            string _treatmentType = "";
+            string _costType = "";
             string[] _param = _params.Split(',');
             string[] _sqlParam = _param.Select(_p => _p.Replace("'", "''")).ToArray();
             Dictionary<string, object> _employeeinfo = GetEmployeeGradeClass(_params).FirstOrDefault();
@@ -397,7 +394,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                         AND md2.StartDate <= '" + _sqlParam[1] + @"'
                         AND md2.EndDate >= '" + _sqlParam[1] + @"'";
 
-            var _employee = _db.GetDataDictionaryByQuery(_query, ref _searchResult);
+            var _employee = _db.GetDataDictionaryByQuery(_query, ref _error);
             if (_employee.Count() > 0)
             {
                 var _empinfo = _employee.FirstOrDefault();
@@ -414,26 +411,24 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 AND (p.PayGrade='*' OR p.PayGrade='" + EscapeSqlText(_empinfo["PayrollGrade"]) + @"')
                 AND (p.TreatmentType IN ('" + _sqlParam[2] + @"'))
                AND (p.MedicalFamily IN ('" + _sqlParam[3] + "'))";
-                var _listcover = _db.GetDataDictionaryByQuery(_query, ref _searchResult);
+                var _listcover = _db.GetDataDictionaryByQuery(_query, ref _error);
                 if (_listcover.Count() > 0)
                 {
                     int _index = 0;
-                    // The list is named _treatmentType but collects CostType values, e.g.
-                    // 'C1','C2'.
-                    foreach (var _log in _listcover)
+                    // Collects the CostType of every matching cover row, e.g. 'C1','C2'.
+                    foreach (var _t in _listcover)
                     {
-                        var _t = _log;
-                        if (_index == 0) _treatmentType = "'" + EscapeSqlText(_t["CostType"].ToString()) + "'";
-                        else _treatmentType = _treatmentType + ",'" + EscapeSqlText(_t["CostType"].ToString()) + "'";
+                        if (_index == 0) _costType = "'" + EscapeSqlText(_t["CostType"].ToString()) + "'";
+                        else _costType = _costType + ",'" + EscapeSqlText(_t["CostType"].ToString()) + "'";
                         _index++;
                     }
                     // Cost types are kept only if their validity range contains the claim date.
                     _query = @" SELECT  *
         FROM    dbo.PHRBNMEDCOSTYP AS p WITH ( NOLOCK )
-        WHERE   CostType IN ( " + _treatmentType + @" )
+        WHERE   CostType IN ( " + _costType + @" )
                 AND p.StartDate <= '" + _sqlParam[1] + @"'
                 AND p.EndDate >= '" + _sqlParam[1] + @"' ";
-                    var _type = _db.GetDataDictionaryByQuery(_query, ref _searchResult);
+                    var _type = _db.GetDataDictionaryByQuery(_query, ref _error);
                     if (_type.Count() > 0)
                     {
                         _return = _type.ToList();
@@ -451,7 +446,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
         {
             List<Dictionary<string, object>> _return = new List<Dictionary<string, object>>();
             string _query = "";
-            string _searchResult = "";
+            string _error = "";
             IDatabase _db = DatabaseFactory.Create();
             DataConfigSection _dataConfig = ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
             DbAccess _dbAccess = new DbAccess(_dataConfig.DatabaseType, _dataConfig.Server,
@@ -475,7 +470,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                         AND md2.StartDate <= '" + _sqlParam[1] + @"'
                         AND md2.EndDate >= '" + _sqlParam[1] + @"'";
 
-            var _employee = _db.GetDataDictionaryByQuery(_query, ref _searchResult);
+            var _employee = _db.GetDataDictionaryByQuery(_query, ref _error);
             // Only the first distinct company/payroll row is used when several exist.
             var _empinfo = _employee.FirstOrDefault();
             if (_empinfo == null)
@@ -491,7 +486,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 AND (p.PayGrade='*' OR p.PayGrade='" + EscapeSqlText(_empinfo["PayrollGrade"]) + @"')
                 AND (p.TreatmentType IN ('" + _sqlParam[2] + @"'))
                AND (p.MedicalFamily IN ('" + _sqlParam[3] + "'))";
-            var _treatmentcover = _db.GetDataDictionaryByQuery(_query, ref _searchResult);
+            var _treatmentcover = _db.GetDataDictionaryByQuery(_query, ref _error);
             return _treatmentcover.ToList();
 
         }
