@@ -262,7 +262,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                  "    FROM    PHRCMTRFIXEDCAL" +
                  "    WHERE   scenario = '" + s[0] + "'" + sqlwhereclause + "";
 
-            IEnumerable<Dictionary<string, object>> gd = dbAccess.GetDataDictionaryByQuery(sqlquery.ToString(), ref msg);
+            IEnumerable<Dictionary<string, object>> gd = dbAccess.GetDataDictionaryByQuery(sqlquery, ref msg);
 
             if (gd.Count() > 0)
             {
@@ -312,7 +312,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                  "    FROM    PHRCMTRVARIABLECAL" +
                  "    WHERE   scenario = '" + s[0] + "'" + sqlwhereclause + "";
 
-            IEnumerable<Dictionary<string, object>> gd = dbAccess.GetDataDictionaryByQuery(sqlquery.ToString(), ref msg);
+            IEnumerable<Dictionary<string, object>> gd = dbAccess.GetDataDictionaryByQuery(sqlquery, ref msg);
 
             if (gd.Count() > 0)
             {
@@ -331,11 +331,11 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             // create custom db object from other database
             DbAccess mycustomdb = new DbAccess(section.DatabaseType, section.Server, section.Database, section.User, section.Password);
             string msg = "";
-            StringBuilder mysqlparam = new StringBuilder();
+            StringBuilder sqlBuilder = new StringBuilder();
 
             string EmployeeID = _params.Split(']')[1].Replace("'", "''");
 
-            string mysql0 = "DECLARE @EmployeeID VARCHAR(8) = '" + EmployeeID + "' "
+            string staffSql = "DECLARE @EmployeeID VARCHAR(8) = '" + EmployeeID + "' "
                            + "DECLARE @now VARCHAR(8) = dbo.fn_formatdatetime(GETDATE(), 'yyyymmdd') "
                             + "DECLARE @TblA TABLE "
                            + "( "
@@ -398,7 +398,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                            + "SELECT DISTINCT CEmployeeID AS EmployeeID "
                            + "FROM    @TblC ";
 
-            string mysql = "SELECT * FROM ( "
+            string selectSql = "SELECT * FROM ( "
                            + " SELECT DISTINCT d.EmployeeID , "
                            + " pa1.FullName AS EmployeeName , "
                            + " pa2.Position , "
@@ -417,8 +417,8 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             DbParameter[] outputParam = new DbParameter[] { };
             List<WhereClause> _lstWhereClause = DictionaryData.Instance.GetWhereClauseByString(_params);
 
-            mysqlparam.Append(mysql0 + mysql);
-            mylist = mycustomdb.ExecuteToDictionary(param, ref outputParam, mysqlparam.ToString(), ref msg);
+            sqlBuilder.Append(staffSql + selectSql);
+            mylist = mycustomdb.ExecuteToDictionary(param, ref outputParam, sqlBuilder.ToString(), ref msg);
             return mylist;
         }
 
