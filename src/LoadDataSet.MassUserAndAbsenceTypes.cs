@@ -72,10 +72,10 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 {
 
                     var cc = 0;
-                    var Role = GetData.Instance.GetStoreAuth("PCUSTROLEID", "", splitParam[4], splitParam[5]);
+                    var roles = GetData.Instance.GetStoreAuth("PCUSTROLEID", "", splitParam[4], splitParam[5]);
                     foreach (var item in result.AsEnumerable())
                     {
-                         var list = Role.AsParallel().Where(p => p.Values.Contains(item["Value2"].ToString())).ToList();
+                         var list = roles.AsParallel().Where(p => p.Values.Contains(item["Value2"].ToString())).ToList();
                         if (list.Count() > 0)
                         {
                             if (cc == 0)
@@ -143,9 +143,9 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 SBCommand.Append("        AND (md12.CommunicationType = @CommType OR @CommType = '') ");
                 SBCommand.Append("   ) as tbl ");
                 SBCommand.Append("        Where  EmployeeID IN (" + empID + " ) ");
-                string executeQuery2 = string.Empty;
-                var allEmployee = dbAccess.ExecuteToDictionary(dataParams, ref results, SBCommand.ToString(), ref executeQuery2);
-                var addKey = "";
+                string errorMessage = string.Empty;
+                var allEmployee = dbAccess.ExecuteToDictionary(dataParams, ref results, SBCommand.ToString(), ref errorMessage);
+                var profiles = "";
                 dbParam.Clear();
                 dbParam.Add(new WhereClause() { FieldName = "Parameter", Operator = WhereClauseOperator.Equal, TargetValue = "PCMEPUSERGENERATE_PROFILEID" });
                 dbParam.Add(new WhereClause() { FieldName = "Value1", Operator = WhereClauseOperator.Equal, TargetValue = splitParam[3] });
@@ -163,11 +163,11 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                             {
                                 if (cd == 0)
                                 {
-                                    addKey = item["Value2"].ToString();
+                                    profiles = item["Value2"].ToString();
                                 }
                                 else
                                 {
-                                    addKey = addKey + "," + item["Value2"].ToString();
+                                    profiles = profiles + "," + item["Value2"].ToString();
                                 }
                                 cd++;
                             }
@@ -181,26 +181,26 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
 
                     foreach (var itemEmp in allEmployee)
                     {
-                        var isAuth = resultEmpID.FirstOrDefault()["EmployeeID"].ToString().Replace(" ", "");
+                        var authEmpIDs = resultEmpID.FirstOrDefault()["EmployeeID"].ToString().Replace(" ", "");
                         var empIDCurr = itemEmp["EmployeeID"].ToString();
-                        if (isAuth.Contains(empIDCurr))
+                        if (authEmpIDs.Contains(empIDCurr))
                         {
                             if (splitParam[0] != "0001" && splitParam[0] != "0002")
                             {
                                 var getPasswordByPattern = getPassword.Replace("@EmployeeID", ("'" + EscapeSql(empIDCurr) + "'"));
-                                var getPass = dbAccess.ExecuteToDictionary(dataParams, ref results, getPasswordByPattern, ref executeQuery2);
+                                var getPass = dbAccess.ExecuteToDictionary(dataParams, ref results, getPasswordByPattern, ref errorMessage);
                                 var pass = getPass.FirstOrDefault()["Password"].ToString();
                                 itemEmp.Add("Password", pass);
                             }
                             else
                             {
-                                var getPass = dbAccess.ExecuteToDictionary(dataParams, ref results, getPassword, ref executeQuery2);
+                                var getPass = dbAccess.ExecuteToDictionary(dataParams, ref results, getPassword, ref errorMessage);
                                 var pass = getPass.FirstOrDefault()["Password"].ToString();
                                 itemEmp.Add("Password", pass);
                             }
 
 
-                            itemEmp.Add("Profile", addKey);
+                            itemEmp.Add("Profile", profiles);
                             itemEmp.Add("ChangeBy", user.UserName);
                             store.Add(itemEmp);
                         }
@@ -247,8 +247,8 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
 
                 foreach (var itemUser in storeResult)
                 {
-                    var boolCheckUser = allUser.Where(p => p["EmployeeID"].ToString() == itemUser["EmployeeID"].ToString()).ToList();
-                    if (boolCheckUser.Count() == 0)
+                    var existingUsers = allUser.Where(p => p["EmployeeID"].ToString() == itemUser["EmployeeID"].ToString()).ToList();
+                    if (existingUsers.Count() == 0)
                     {
                         storeResultFinal.Add(itemUser);
                     }
@@ -265,14 +265,14 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
         public List<Dictionary<string, object>> PHROMCEKHEAD(string _params)
         {
             IDatabase db = DatabaseFactory.Create();
-            string executeQuery = string.Empty;
+            string errorMessage = string.Empty;
             string[] filterArray = _params.Split(',');
             List<Dictionary<string, object>> returnList = new List<Dictionary<string, object>>();
 
             string objId = filterArray[0];
             string startDate = filterArray[1];
             string query = string.Format(@" SELECT  *     FROM    dbo.PHROM0001  with (nolock)    WHERE   ObjectID IN ( SELECT    RelationshipObject                          FROM      dbo.PHROM0002  with (nolock)   WHERE     ObjectID = '{0}'                                    AND ObjectClass = 'O'                                    AND RelationshipClass = 'P'                                   AND EndDate >= '{1}' )            AND dbo.PHROM0001.ObjectClass = 'P'  AND PositionHead='1'  AND EndDate >= '{1}'", EscapeSql(objId), EscapeSql(startDate));
-            var result = db.GetDataDictionaryByQuery(query.ToString(), ref executeQuery);
+            var result = db.GetDataDictionaryByQuery(query, ref errorMessage);
             if (result.Count() > 0)
             {
                 returnList = result.ToList();
@@ -292,16 +292,16 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 var ws = db.GetData("PHRPA0025", condition).FirstOrDefault();
                 if (ws == null)
                     return store;
-                var a = ws["WorkScheduleType"].ToString();
-                var b = condition.Where(x => x.FieldName == "StartDate").ToList().FirstOrDefault().TargetValue.ToString();
+                var workScheduleType = ws["WorkScheduleType"].ToString();
+                var dateSpecified = condition.Where(x => x.FieldName == "StartDate").ToList().FirstOrDefault().TargetValue.ToString();
                 condition.Clear();
                 condition.Add(new WhereClause()
                 {
                     FieldName = "WorkScheduleType",
                     Operator = WhereClauseOperator.Equal,
-                    TargetValue = a
+                    TargetValue = workScheduleType
                 });
-                condition.Add(new WhereClause() { FieldName = "DateSpecified", Operator = WhereClauseOperator.Equal, TargetValue = b });
+                condition.Add(new WhereClause() { FieldName = "DateSpecified", Operator = WhereClauseOperator.Equal, TargetValue = dateSpecified });
                 store = db.GetData("PHRTMWSCAL", condition);
             }
             
@@ -312,7 +312,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
          public List<Dictionary<string, object>> PDSHRTMABSTYP(string _params)
         {
             IDatabase db = DatabaseFactory.Create();
-            string executeQuery = string.Empty;
+            string errorMessage = string.Empty;
             string[] filterArray = _params.Split(',');
             List<Dictionary<string, object>> returnList = new List<Dictionary<string, object>>();
 
@@ -321,12 +321,10 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             string endDate = filterArray[2];
 
             string queryData = @" SELECT  *  FROM    dbo.PHRTMABSTYP  WHERE   QuotaDeduction = 'N'         AND StartDate <= '" + EscapeSql(startDate) + @"'         AND EndDate >= '" + EscapeSql(endDate) + @"' ";
-            var query = queryData;
-            var result = db.GetDataDictionaryByQuery(query.ToString(), ref executeQuery);
+            var result = db.GetDataDictionaryByQuery(queryData, ref errorMessage);
             var result2 = result.ToList();
             var query2 = @"SELECT  *   FROM    dbo.PHRTMABSTYP     WHERE   QuotaDeduction = 'Y'            AND AbsenceQuotaType IN ( SELECT    AbsenceQuotaType                                      FROM      dbo.PHRPA0017                                      WHERE     EmployeeID = '"+ EscapeSql(employeeID) +@"'                                                AND StartDate <= '"+ EscapeSql(startDate) +@"'                                                AND EndDate >= '"+EscapeSql(endDate)+@"' )";
-            query = query2;
-            var result3 = db.GetDataDictionaryByQuery(query.ToString(), ref executeQuery);
+            var result3 = db.GetDataDictionaryByQuery(query2, ref errorMessage);
             returnList = result2;
             returnList.AddRange(result3);
 
