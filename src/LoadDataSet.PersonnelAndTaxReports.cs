@@ -346,10 +346,10 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                                     + " WHERE   BirthDate = '" + EscapeSqlValue(birthDate) + "' AND IDCard = '" + EscapeSqlValue(idCard) + "')"
                                     + " AND a.StartDate <= '" + date + "'"
                                     + " AND a.EndDate >= '" + date + "'";
-                IEnumerable<Dictionary<string, object>> dataApplicant = db.GetDataDictionaryByQuery(sql, ref error);
+                IEnumerable<Dictionary<string, object>> dataEmployee = db.GetDataDictionaryByQuery(sql, ref error);
 
-                if (dataApplicant.Count() > 0)
-                    result = dataApplicant.ToList();
+                if (dataEmployee.Count() > 0)
+                    result = dataEmployee.ToList();
             }
 
             return result;
@@ -379,7 +379,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 lookFullName = lstLookFN.FirstOrDefault().TargetValue.ToString();
             }
 
-            string empIDResult = null;
+            string querySql = null;
             wheres.Clear();
             wheres.Add(new WhereClause()
             {
@@ -435,9 +435,9 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             DbParameter[] dbParam = new DbParameter[] { };
             string queryResult = db.ConstructSQLQueryWhereClause(tempWheres, ref listParams);
             if (wheres.Count > 0)
-                empIDResult = sql;
+                querySql = sql;
 
-            IEnumerable<Dictionary<string, object>> dataResult = db.GetDataDictionaryByQuery(empIDResult.ToString(), ref error);
+            IEnumerable<Dictionary<string, object>> dataResult = db.GetDataDictionaryByQuery(querySql, ref error);
             if (dataResult.Count() > 0)
                 list = dataResult.ToList();
             return list;	
