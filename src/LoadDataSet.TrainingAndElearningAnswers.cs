@@ -26,14 +26,14 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             _queryClause = DictionaryData.Instance.GetWhereClauseByString(_params);
             string WithNOLOCK = " WITH (nolock)";
             DataConfigSection dataConfigSection = ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
-            string _databasetype = dataConfigSection.DatabaseType.ToString();
+            string _databasetype = dataConfigSection.DatabaseType;
             if (_databasetype != "SQLServer")
             {
                 WithNOLOCK = "";
             }
-            string returnValue = string.Empty;
+            string errorMessage = string.Empty;
             StringBuilder _sql = new StringBuilder();
-            string _processing_date = SoldeVex.PriveBex.Core.Util.DateConverter.Instance.DatetimeToDateStrDB8(DateTime.Now);
+            string _processing_date = DateConverter.Instance.DatetimeToDateStrDB8(DateTime.Now);
             string _ssql = string.Format(@" SELECT  *  FROM    ( SELECT    md36.StartDate ,
                                             md36.EndDate ,
                                             om35.Status, 
@@ -53,7 +53,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                                             om2.RelationshipObject AS parent,", _processing_date);
             _sql.Append(_ssql);
             DbParameter[] dbparams = new DbParameter[0];
-            DbParameter[] keyparams = new DbParameter[0];
+            DbParameter[] outputparams = new DbParameter[0];
             DbAccess _dbAccess = new DbAccess(dataConfigSection.DatabaseType,
                                               dataConfigSection.Server,
                                               dataConfigSection.Database,
@@ -92,7 +92,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             }
 
             //查詢SQL
-            var _returnResult = _dbAccess.ExecuteToDictionary(dbparams, ref keyparams, _sql.ToString(), ref returnValue);
+            var _returnResult = _dbAccess.ExecuteToDictionary(dbparams, ref outputparams, _sql.ToString(), ref errorMessage);
             return _returnResult;
         }
         /// <summary>
@@ -154,18 +154,18 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             {
                 score = 0;
             }
-            List<SoldeVex.PriveBex.Data.Access.SolreraDataField> _updateDataFieldents = new List<SoldeVex.PriveBex.Data.Access.SolreraDataField>();
+            List<SolreraDataField> _updateDataFields = new List<SolreraDataField>();
 
-            _updateDataFieldents.Add(new SoldeVex.PriveBex.Data.Access.SolreraDataField()
+            _updateDataFields.Add(new SolreraDataField()
             {
                 FieldName = "ValueResult",
-                FieldDataType = SoldeVex.PriveBex.Data.Access.DataType.typeNumeric,
+                FieldDataType = DataType.typeNumeric,
                 DataValue = score
             });
-            _updateDataFieldents.Add(new SoldeVex.PriveBex.Data.Access.SolreraDataField()
+            _updateDataFields.Add(new SolreraDataField()
             {
                 FieldName = "UserAnswer",
-                FieldDataType = SoldeVex.PriveBex.Data.Access.DataType.typeText,
+                FieldDataType = DataType.typeText,
                 DataValue = _arrParams[0]
             });
             List<WhereClause> _queryClause2 = new List<WhereClause>();
@@ -199,13 +199,13 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 Operator = WhereClauseOperator.Equal,
                 TargetValue = _arrParams[1]
             });
-            _updateDataFieldents.Add(new SoldeVex.PriveBex.Data.Access.SolreraDataField()
+            _updateDataFields.Add(new SolreraDataField()
             {
                 FieldName = "CreateBy",
-                FieldDataType = SoldeVex.PriveBex.Data.Access.DataType.typeText,
+                FieldDataType = DataType.typeText,
                 DataValue = _arrParams[6]
             });
-            database.UpdateData("PHRTRQUESBANK", _updateDataFieldents, _queryClause2);
+            database.UpdateData("PHRTRQUESBANK", _updateDataFields, _queryClause2);
          
             return return_ans;
         }
