@@ -26,7 +26,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             Dictionary<string, object> retNilai = new Dictionary<string, object>();
 
             List<WhereClause> lstWhereClause = new List<WhereClause>();
-            lstWhereClause = SoldeVex.PriveBex.Data.Element.DictionaryData.Instance.GetWhereClauseByString(_params);
+            lstWhereClause = DictionaryData.Instance.GetWhereClauseByString(_params);
             List<WhereClause> lstWhereClauseSUser = new List<WhereClause>();
             string strUserName = lstWhereClause.Where(x => x.FieldName == "CreateBy").ToList().FirstOrDefault().TargetValue.ToString();
 
@@ -40,7 +40,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             string employeeID = db.GetData("SUSERGENERALDATA", lstWhereClauseSUser).FirstOrDefault()["EmployeeID"].ToString();
             
             lstWhereClause.Clear();
-            lstWhereClause = SoldeVex.PriveBex.Data.Element.DictionaryData.Instance.GetWhereClauseByString(_params);
+            lstWhereClause = DictionaryData.Instance.GetWhereClauseByString(_params);
 
             string ansstrcourse = lstWhereClause.Where(x => x.FieldName == "Course").ToList().FirstOrDefault().TargetValue.ToString();            
             string ansstrdt = lstWhereClause.Where(x => x.FieldName == "DT").ToList().FirstOrDefault().TargetValue.ToString();            
@@ -114,10 +114,10 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                     Operator = WhereClauseOperator.Equal,
                     TargetValue = "E"
                 });
-                var tm = db.GetData("PHRTRTIMER", whereClauseNew);
-                var tm2 = tm.Where(x => x["Status"].ToString() != "F");
-                var tm3 = tm2.FirstOrDefault();
-                if (tm3 == null)
+                var timers = db.GetData("PHRTRTIMER", whereClauseNew);
+                var openTimers = timers.Where(x => x["Status"].ToString() != "F");
+                var openTimer = openTimers.FirstOrDefault();
+                if (openTimer == null)
                 {
                     retNilai.Add("Error", "No unfinished timer of the course for the employee");
                     listret.Add(retNilai);
@@ -128,7 +128,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 {
                     FieldName = "ID",
                     Operator = WhereClauseOperator.Equal,
-                    TargetValue = tm3["ID"].ToString()
+                    TargetValue = openTimer["ID"].ToString()
                 });
 
                 #region cektime
@@ -275,7 +275,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                         TargetValue = strDate8
                     });
 
-                    var getCTE = db.GetData("PHROM0042", lstWhereClause);
+                    var getCourseTest = db.GetData("PHROM0042", lstWhereClause);
                     whereClauseNew.Clear();
                     whereClauseNew.Add(new WhereClause()
                     {
@@ -283,16 +283,16 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                         Operator = WhereClauseOperator.Equal,
                         TargetValue = "ELERTESTTYPE"
                     });
-                    var getCtep = db.GetData("PCMEPGENPARAM", whereClauseNew);
+                    var getTestTypeParam = db.GetData("PCMEPGENPARAM", whereClauseNew);
 
-                    if (getCtep.Count() > 0 && getCTE.Count() > 0)
+                    if (getTestTypeParam.Count() > 0 && getCourseTest.Count() > 0)
                     {
-                        var getcparam = getCtep.FirstOrDefault();
-                        string sparam1 = getcparam["Value1"].ToString();
-                        string sparam2 = getcparam["Value2"].ToString();
+                        var testTypeParam = getTestTypeParam.FirstOrDefault();
+                        string preTestType = testTypeParam["Value1"].ToString();
+                        string postTestType = testTypeParam["Value2"].ToString();
 
-                        string testType = getCTE.FirstOrDefault()["TestType"].ToString();
-                        if (testType == sparam1) //pretest
+                        string testType = getCourseTest.FirstOrDefault()["TestType"].ToString();
+                        if (testType == preTestType) //pretest
                         {
                             listOMCourseAttendance.Remove("PreTest");
                             listOMCourseAttendance.Add("PreTest", totalNilaiSoal);
@@ -326,9 +326,9 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                             var getOMTestResults = db.GetData("PHROM0041", whereClauseNew);
                             if (getOMTestResults.Count() > 0)
                             {
-                                decimal minpasinscore = 0;
-                                Decimal.TryParse(getOMTestResults.FirstOrDefault()["MinimumPassingScore"].ToString(), out minpasinscore);
-                                if (totalNilaiSoal >= minpasinscore)
+                                decimal minPassingScore = 0;
+                                Decimal.TryParse(getOMTestResults.FirstOrDefault()["MinimumPassingScore"].ToString(), out minPassingScore);
+                                if (totalNilaiSoal >= minPassingScore)
                                 {
                                     retNilai.Add("HasiliUjian", "Pass");
                                 }
@@ -338,7 +338,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                                 }
                             }
                         }//end pretest
-                        if (testType == sparam2)
+                        if (testType == postTestType)
                         {
                             listOMCourseAttendance.Remove("PostTest");
                             listOMCourseAttendance.Add("PostTest", totalNilaiSoal);
@@ -372,10 +372,10 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                             var getOMTestResults = db.GetData("PHROM0041", whereClauseNew);
                             if (getOMTestResults.Count() > 0)
                             {
-                                decimal minpasinscore = 0;
+                                decimal minPassingScore = 0;
                                 listOMCourseAttendance.Remove("Status");
-                                Decimal.TryParse(getOMTestResults.FirstOrDefault()["MinimumPassingScore"].ToString(), out minpasinscore);
-                                if (totalNilaiSoal >= minpasinscore)
+                                Decimal.TryParse(getOMTestResults.FirstOrDefault()["MinimumPassingScore"].ToString(), out minPassingScore);
+                                if (totalNilaiSoal >= minPassingScore)
                                 {
                                     listOMCourseAttendance.Add("Status", "01");
                                     retNilai.Add("HasiliUjian", "Pass");
@@ -413,14 +413,14 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             string errMsg = "";
             string result = string.Empty;
             StringBuilder sbSQL = new StringBuilder();
-            DataConfigSection config = System.Configuration.ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
+            DataConfigSection config = ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
             DbAccess dbAccess = new DbAccess(config.DatabaseType, config.Server, config.Database, config.User, config.Password);
 
             string strNow = DateConverter.Instance.DatetimeToDateStrDB8(DateTime.Now);
 
             DbParameter[] pTemp = new DbParameter[0];
             DbParameter[] pTemp2 = new DbParameter[0];
-            string strSQL = string.Format(@"
+            string strSQL = @"
  SELECT  * FROM    ( SELECT DISTINCT
                     md33.ObjectID AS ResourceID ,
                     md33.StartDate ,
@@ -429,8 +429,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                     p.ResourceID AS Instrutor
           FROM      PHROM0034 AS md33
                     INNER JOIN PHRTRRES AS p ON p.ResourceID = md33.Instructor
-        ) AS tbl "
-            );
+        ) AS tbl ";
 
 
             List<WhereClause> lstQWhereTemp = DictionaryData.Instance.GetWhereClauseByString(_params);
@@ -450,14 +449,14 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             string errMsg = "";
             string result = string.Empty;
             StringBuilder sbSQL = new StringBuilder();
-            DataConfigSection config = System.Configuration.ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
+            DataConfigSection config = ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
             DbAccess dbAccess = new DbAccess(config.DatabaseType, config.Server, config.Database, config.User, config.Password);
 
             string strNow = DateConverter.Instance.DatetimeToDateStrDB8(DateTime.Now);
 
             DbParameter[] pTemp = new DbParameter[0];
             DbParameter[] pTemp2 = new DbParameter[0];
-            string strSQL = string.Format(@"SELECT StartDate, EndDate, ResourceID, ResourceName FROM PHRTRRES ");
+            string strSQL = @"SELECT StartDate, EndDate, ResourceID, ResourceName FROM PHRTRRES ";
 
             List<WhereClause> lstQWhereTemp = DictionaryData.Instance.GetWhereClauseByString(_params);
             string strQWhere = db.ConstructSQLQueryWhereClause(lstQWhereTemp, ref pTemp);
@@ -481,22 +480,22 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             string strDate = DateConverter.Instance.DatetimeToDateStrDB8(DateTime.Now);
 
 
-            string whereClausSQLMovemntType = "";
+            string whereClauseSQLMovementType = "";
             if (_params != "")
             {
-                whereClausSQLMovemntType = " AND REA.MovementType = '" + (_params ?? "").Replace("'", "''") + "' " ;
+                whereClauseSQLMovementType = " AND REA.MovementType = '" + (_params ?? "").Replace("'", "''") + "' " ;
             }
             
 
 
 
-            string strSQL = string.Format(" SELECT     REA.MovementReason  ,"+
+            string strSQL = " SELECT     REA.MovementReason  ,"+
                                           "            REA.MovementReasonDesc ,"+
                                           "            REA.MovementType  FROM dbo.PCMEPMOVR REA "+
                                           " WHERE REA.StartDate <= '" + strDate + "' "+
-                                          " AND REA.EndDate >= '" + strDate + "'");
+                                          " AND REA.EndDate >= '" + strDate + "'";
 
-            var result = db.GetDataDictionaryByQuery(strSQL.ToString() + whereClausSQLMovemntType, ref errMsg);
+            var result = db.GetDataDictionaryByQuery(strSQL + whereClauseSQLMovementType, ref errMsg);
             if (result.Count() > 0)
             {
                 listResult = result.ToList();
@@ -523,13 +522,13 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 whereClauseSQLCompany = " AND AREA.CompanyID = '" + (_params ?? "").Replace("'", "''") + "' ";
             }
 
-            string strSQL = string.Format(" SELECT AREA.EmployeeArea  ," +
+            string strSQL = " SELECT AREA.EmployeeArea  ," +
                                           "            AREA.EmployeeAreaDescription ," +
                                           "            AREA.CompanyID  FROM dbo.PCMEPEMPAREA AREA WITH (NOLOCK) " +
                                           " WHERE AREA.StartDate <= '" + strDate + "' " +
-                                          " AND AREA.EndDate >= '" + strDate + "'");
+                                          " AND AREA.EndDate >= '" + strDate + "'";
 
-            var result = db.GetDataDictionaryByQuery(strSQL.ToString() + whereClauseSQLCompany, ref errMsg);
+            var result = db.GetDataDictionaryByQuery(strSQL + whereClauseSQLCompany, ref errMsg);
 
             if (result.Count() > 0)
             {
