@@ -37,17 +37,17 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             {
                 strWhere = " AND OFC.EmployeeArea = '" + EscapeSqlLiteral(_params) + "' ";
             }
-            string strData = string.Format(@" SELECT OFC.EmployeeOffice  ,
+            string strData = @" SELECT OFC.EmployeeOffice  ,
             OFC.EmployeeOfficeDesc ,
             OFC.EmployeeArea
  FROM dbo.PCMEPEMPOFF OFC WITH (NOLOCK)
  WHERE OFC.StartDate <= '" + dtNow + @"'
- AND OFC.EndDate >= '" + dtNow + @"'");
-            IEnumerable<Dictionary<string, object>> resultFetchD1012deduction
-                = database.GetDataDictionaryByQuery(strData.ToString() + strWhere, ref error);
-            if (resultFetchD1012deduction.Count() > 0)
+ AND OFC.EndDate >= '" + dtNow + @"'";
+            IEnumerable<Dictionary<string, object>> fetchResult
+                = database.GetDataDictionaryByQuery(strData + strWhere, ref error);
+            if (fetchResult.Count() > 0)
             {
-                dgvSource = resultFetchD1012deduction.ToList();
+                dgvSource = fetchResult.ToList();
             }
             if (error != "")
             {
@@ -71,17 +71,17 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             {
                 strWhere = " AND GRAD.PayrollClass = '" + EscapeSqlLiteral(_params) + "' ";
             }
-            string strData = string.Format(@"SELECT  GRAD.PayrollGrade ,
+            string strData = @"SELECT  GRAD.PayrollGrade ,
         GRAD.PayrollGradeDescription ,
         GRAD.PayrollClass
 FROM    dbo.PHRPYPGRAD GRAD WITH ( NOLOCK )
  WHERE GRAD.StartDate <= '" + dtNow + @"'
- AND GRAD.EndDate >= '" + dtNow + @"'");
-            IEnumerable<Dictionary<string, object>> resultFetchD1012deduction
-                = database.GetDataDictionaryByQuery(strData.ToString() + strWhere, ref error);
-            if (resultFetchD1012deduction.Count() > 0)
+ AND GRAD.EndDate >= '" + dtNow + @"'";
+            IEnumerable<Dictionary<string, object>> fetchResult
+                = database.GetDataDictionaryByQuery(strData + strWhere, ref error);
+            if (fetchResult.Count() > 0)
             {
-                dgvSource = resultFetchD1012deduction.ToList();
+                dgvSource = fetchResult.ToList();
             }
             return dgvSource;
         }
@@ -115,11 +115,11 @@ WHERE   TYP.MovementType IN ( SELECT    *
                               FROM      @Temp ) 
         AND TYP.StartDate <= '" + dtNow + @"'
  AND TYP.EndDate >= '" + dtNow + @"'";
-            IEnumerable<Dictionary<string, object>> resultFetchD1012deduction
-                = database.GetDataDictionaryByQuery(strData.ToString() + strWhere, ref error);
-            if (resultFetchD1012deduction.Count() > 0)
+            IEnumerable<Dictionary<string, object>> fetchResult
+                = database.GetDataDictionaryByQuery(strData + strWhere, ref error);
+            if (fetchResult.Count() > 0)
             {
-                dgvSource = resultFetchD1012deduction.ToList();
+                dgvSource = fetchResult.ToList();
             }
             return dgvSource;
         }
@@ -129,7 +129,7 @@ WHERE   TYP.MovementType IN ( SELECT    *
             IDatabase database = DatabaseFactory.Create();
             string strwithnolock = " WITH (nolock)";
             DataConfigSection sourceSection = ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
-            string dbtype = sourceSection.DatabaseType.ToString();
+            string dbtype = sourceSection.DatabaseType;
             if (dbtype != "SQLServer")
             {
                 strwithnolock = "";
@@ -175,7 +175,7 @@ WHERE   p.VacancyStatus = 'V'
             ltFilterData = DictionaryData.Instance.GetWhereClauseByString(_params);
             string strwithnolock = " WITH (nolock)";
             DataConfigSection sourceSection = ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
-            string dbtype = sourceSection.DatabaseType.ToString();
+            string dbtype = sourceSection.DatabaseType;
             if (dbtype != "SQLServer")
             {
                 strwithnolock = "";
@@ -184,7 +184,7 @@ WHERE   p.VacancyStatus = 'V'
             string error = string.Empty;
             StringBuilder query_select = new StringBuilder();
             string date_now = DateConverter.Instance.DatetimeToDateStrDB8(DateTime.Now);
-            string query_sel_st = string.Format(@" SELECT  *
+            string query_sel_st = @" SELECT  *
     FROM    ( SELECT DISTINCT
                         r2.EmployeeID ,
     SUBSTRING(r2.StartDate, 7, 8) + '/' + SUBSTRING(r2.StartDate, 5, 2) + '/'
@@ -210,7 +210,7 @@ WHERE   p.VacancyStatus = 'V'
                                                          AND j.StartDate <= r2.StartDate
                                                          AND j.EndDate >= r2.EndDate
                                                          AND j.ObjectClass = 'J'
-             ) AS tbl");
+             ) AS tbl";
 
             DbParameter[] param1 = new DbParameter[] { };
             DbParameter[] outputParams = new DbParameter[] { };
@@ -230,7 +230,7 @@ WHERE   p.VacancyStatus = 'V'
             ltFilterData = DictionaryData.Instance.GetWhereClauseByString(_params);
             string strwithnolock = " WITH (nolock)";
             DataConfigSection sourceSection = ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
-            string dbtype = sourceSection.DatabaseType.ToString();
+            string dbtype = sourceSection.DatabaseType;
             if (dbtype != "SQLServer")
             {
                 strwithnolock = "";
@@ -239,7 +239,7 @@ WHERE   p.VacancyStatus = 'V'
             string error = string.Empty;
             StringBuilder query_select = new StringBuilder();
             string date_now = DateConverter.Instance.DatetimeToDateStrDB8(DateTime.Now);
-            string query_sel_st = string.Format(@"SELECT  * FROM (SELECT DISTINCT    
+            string query_sel_st = @"SELECT  * FROM (SELECT DISTINCT    
     a.EmployeeID ,
     a.StartDate ,
     a.EndDate ,
@@ -259,7 +259,7 @@ WHERE   p.VacancyStatus = 'V'
     a.ChangeDate 
   FROM    PHRRC0027 AS a " + strwithnolock +
         @"          LEFT JOIN PHRRCACTIVTYP AS ad " + strwithnolock + @" ON a.ActivityType = ad.ActivityType
-          LEFT JOIN PHRRCACTIVSTAT AS st " + strwithnolock + @" ON a.ActivityStatus = st.ActivityStatus) AS tbl");
+          LEFT JOIN PHRRCACTIVSTAT AS st " + strwithnolock + @" ON a.ActivityStatus = st.ActivityStatus) AS tbl";
 
             DbParameter[] param1 = new DbParameter[] { };
             DbParameter[] outputParams = new DbParameter[] { };
@@ -282,7 +282,7 @@ WHERE   p.VacancyStatus = 'V'
             List<WhereClause> ltFilterData = new List<WhereClause>();
             string strwithnolock = " WITH (nolock)";
             DataConfigSection sourceSection = ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
-            string dbtype = sourceSection.DatabaseType.ToString();
+            string dbtype = sourceSection.DatabaseType;
             if (dbtype != "SQLServer")
             {
                 strwithnolock = "";
@@ -305,10 +305,10 @@ WHERE   p.VacancyStatus = 'V'
             DbAccess dbAccess1 = new DbAccess(sourceSection.DatabaseType, sourceSection.Server, sourceSection.Database, sourceSection.User, sourceSection.Password);
 
             string dberror = "";
-            IEnumerable<Dictionary<string, object>> resSinit = database.GetDataDictionaryByQuery(query_sel_st, ref dberror);
-            if (resSinit.Count() > 0)
+            IEnumerable<Dictionary<string, object>> roles = database.GetDataDictionaryByQuery(query_sel_st, ref dberror);
+            if (roles.Count() > 0)
             {
-                lstReturn = resSinit.ToList();
+                lstReturn = roles.ToList();
             }
             return lstReturn;
         }
@@ -319,7 +319,7 @@ WHERE   p.VacancyStatus = 'V'
             IDatabase database = DatabaseFactory.Create();
             string strwithnolock = " WITH (nolock)";
             DataConfigSection sourceSection = ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
-            string dbtype = sourceSection.DatabaseType.ToString();
+            string dbtype = sourceSection.DatabaseType;
             if (dbtype != "SQLServer")
             {
                 strwithnolock = "";
@@ -328,7 +328,7 @@ WHERE   p.VacancyStatus = 'V'
             string error = string.Empty;
             StringBuilder query_select = new StringBuilder();
             string date_now = DateConverter.Instance.DatetimeToDateStrDB8(DateTime.Now);
-            string query_sel_st = string.Format(@" SELECT  p.ObjectID AS PositionID ,
+            string query_sel_st = @" SELECT  p.ObjectID AS PositionID ,
     p.Job AS JobID ,
     des_p.ObjectDescription AS Position ,
     lv.JobLevelDescription AS JobLevel ,
@@ -353,7 +353,7 @@ FROM    PHROM0006 AS p" + strwithnolock +
 WHERE   p.VacancyStatus = 'V'
         AND p.RecPublish = '1'
         AND p.StartDate <= '" + date_now + @"'
-       AND p.EndDate >= '" + date_now + @"'");
+       AND p.EndDate >= '" + date_now + @"'";
 
             DbParameter[] param1 = new DbParameter[] { };
             if (_params != "")
