@@ -143,12 +143,12 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
 
             List<WhereClause> Where = new List<WhereClause>();
 
-            string top = " WITH (nolock)";
+            string withNoLock = " WITH (nolock)";
             DataConfigSection config = System.Configuration.ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
-            string chkdbtype = config.DatabaseType.ToString();
+            string chkdbtype = config.DatabaseType;
             if (chkdbtype != "SQLServer")
             {
-                top = "";
+                withNoLock = "";
             }
 
             string sqlchart = @"SELECT  Color ,
@@ -159,16 +159,16 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
 	        ORDER BY a.OrganizationLevel";
 
             DbParameter[] param = { };
-            DbParameter[] paup = { };
+            DbParameter[] outputParam = { };
 
             DataConfigSection setconfig = System.Configuration.ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
             DbAccess dba = new DbAccess(setconfig.DatabaseType, setconfig.Server, setconfig.Database, setconfig.User, setconfig.Password);
 
             string msg = "";
-            IEnumerable<Dictionary<string,object>> users = db.GetDataDictionaryByQuery(sqlchart, ref msg);
-            if (users.Count () > 0)
+            IEnumerable<Dictionary<string,object>> colors = db.GetDataDictionaryByQuery(sqlchart, ref msg);
+            if (colors.Count () > 0)
             {
-                Result = users.ToList();
+                Result = colors.ToList();
             }
 
             return Result;
@@ -227,8 +227,8 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
 
             SoldeVex.PriveBex.Business.AuthorizationObject.AuthObject authObj = new SoldeVex.PriveBex.Business.AuthorizationObject.AuthObject();
             // presonnel to be used in generating mass upload for employee find based on selected parameter from web 
-            IEnumerable<Dictionary<string, object>> dtblpersonne2 = authObj.ListEmpIDAuth(splitParam[4], splitParam[5]);
-            if (dtblpersonne2.Count() > 0)
+            IEnumerable<Dictionary<string, object>> authEmployees = authObj.ListEmpIDAuth(splitParam[4], splitParam[5]);
+            if (authEmployees.Count() > 0)
             {
                 Where.Add(new WhereClause()
                 {
@@ -269,7 +269,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
 
                 }
 
-                string EIN = dtblpersonne2.FirstOrDefault()["EmployeeID"].ToString();
+                string EIN = authEmployees.FirstOrDefault()["EmployeeID"].ToString();
                 EIN = EIN.Substring(0, EIN.Length - 2);
                 // chek if personnel already has user name in the table SUSERGENERALDATA
                 sb.Append(@" DECLARE @tbluser TABLE 
@@ -322,7 +322,6 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 lstEE = Dbaccess.ExecuteToDictionary (parameter, ref parameter_out, sb.ToString(), ref msg3);
 
                                
-                string sql2 = sb.ToString();
                 Where.Clear();
                 Where.Add(new WhereClause()
                 {
@@ -368,7 +367,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 {
                     foreach (Dictionary<string, object> row in lstEE)
                     {
-                        string emp = dtblpersonne2.FirstOrDefault()["EmployeeID"].ToString().Replace(" ", "");
+                        string emp = authEmployees.FirstOrDefault()["EmployeeID"].ToString().Replace(" ", "");
                         string EmpDic = row["EmployeeID"].ToString();
 
                         if (emp.Contains(EmpDic))
