@@ -35,25 +35,25 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
           StringBuilder querybuilder = new StringBuilder();
           DbParameter[] parameter = new DbParameter[0];
           DbParameter[] returnparameter = new DbParameter[0];
-          string currentDate = SoldeVex.PriveBex.Core.Util.DateConverter.Instance.DatetimeToDateStrDB8(DateTime.Now);
+          string currentDate = DateConverter.Instance.DatetimeToDateStrDB8(DateTime.Now);
           List<Dictionary<string, object>> listTmp = new List<Dictionary<string, object>>();
           List<Dictionary<string, object>> listResult = new List<Dictionary<string, object>>();
           List<Dictionary<string, object>> listResultTmp = new List<Dictionary<string, object>>();
 
-          string profileRoleID = "";
+          string roleIDs = "";
 
 
           string[] splitParam = _params.Split(',');
 
           UserData entityUser = UserData.GetByToken(splitParam[5]);
-          string paswgenerateid = "";
+          string passwordQuery = "";
           if (splitParam[0] == "0001")
           {
-              paswgenerateid = "select left(NEWID(),8) AS Password";//default
+              passwordQuery = "select left(NEWID(),8) AS Password";//default
           }
           else if (splitParam[0] == "0002")
           {
-              paswgenerateid = "SELECT '" + splitParam[2].Replace("'", "''") + "' AS Password";
+              passwordQuery = "SELECT '" + splitParam[2].Replace("'", "''") + "' AS Password";
           }
           else
           {
@@ -64,7 +64,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
                   TargetValue = splitParam[0]
               });
 
-              paswgenerateid = db.GetData("PCMEPPASSPATT", whereClause).FirstOrDefault()["QueryString"].ToString();
+              passwordQuery = db.GetData("PCMEPPASSPATT", whereClause).FirstOrDefault()["QueryString"].ToString();
           }
           whereClause.Clear();
 
@@ -107,11 +107,11 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
                       {
                           if (i == 0)
                           {
-                              profileRoleID = item["Value2"].ToString();
+                              roleIDs = item["Value2"].ToString();
                           }
                           else
                           {
-                              profileRoleID = profileRoleID + "," + item["Value2"].ToString();
+                              roleIDs = roleIDs + "," + item["Value2"].ToString();
                           }
                           i++;
                       }
@@ -151,7 +151,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
               querybuilder.Append("                   md1.ExternalID,");
               querybuilder.Append("                   md2.CompanyID ,");
               querybuilder.Append("                   '" + splitParam[3].Replace("'", "''") + "' AS UserType ,");
-              querybuilder.Append("                   '" + profileRoleID.Replace("'", "''") + "' AS Roles ,");
+              querybuilder.Append("                   '" + roleIDs.Replace("'", "''") + "' AS Roles ,");
               querybuilder.Append("                   '' AS PasswordHint ,");
               querybuilder.Append("                   '0' Lock ,");
               querybuilder.Append("                   '0' AS Active");
@@ -169,13 +169,12 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
               querybuilder.Append("        AND md15.EmployeeID NOT IN ( SELECT EmployeeID           ");
               querybuilder.Append("                                       FROM   @tbluser )           ");
               querybuilder.Append("   ) as tbl ");
-              string electronicMapExcelKeyTitle = string.Empty;
-              var dr = dbAccess.ExecuteToDictionary(parameter, ref returnparameter, querybuilder.ToString(), ref electronicMapExcelKeyTitle);
-
-              string passCode = querybuilder.ToString();
+              string errorMessage = string.Empty;
+              var dr = dbAccess.ExecuteToDictionary(parameter, ref returnparameter, querybuilder.ToString(), ref errorMessage);
 
 
-              string profileUserGenaretePositionID = "";
+
+              string profileIDs = "";
               whereClause.Clear();
 
               whereClause.Add(new WhereClause()
@@ -210,11 +209,11 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
                           {
                               if (i == 0)
                               {
-                                  profileUserGenaretePositionID = item["Value2"].ToString();
+                                  profileIDs = item["Value2"].ToString();
                               }
                               else
                               {
-                                  profileUserGenaretePositionID = profileUserGenaretePositionID + "," + item["Value2"].ToString();
+                                  profileIDs = profileIDs + "," + item["Value2"].ToString();
                               }
                               i++;
                           }
@@ -234,19 +233,19 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
                       {
                           if (splitParam[0] != "0001" && splitParam[0] != "0002")
                           {
-                              string passUpdate = paswgenerateid.Replace("@EmployeeID", "'" + EmployeeIDTarget.Replace("'", "''") + "'");
-                              IEnumerable<Dictionary<string, object>> pass = dbAccess.ExecuteToDictionary(parameter, ref returnparameter, passUpdate, ref electronicMapExcelKeyTitle);
+                              string passUpdate = passwordQuery.Replace("@EmployeeID", "'" + EmployeeIDTarget.Replace("'", "''") + "'");
+                              IEnumerable<Dictionary<string, object>> pass = dbAccess.ExecuteToDictionary(parameter, ref returnparameter, passUpdate, ref errorMessage);
                               string passid = pass.FirstOrDefault()["Password"].ToString();
                               item.Add("Password", passid);
                           }
                           else
                           {
-                              IEnumerable<Dictionary<string, object>> pass = dbAccess.ExecuteToDictionary(parameter, ref returnparameter, paswgenerateid, ref electronicMapExcelKeyTitle);
+                              IEnumerable<Dictionary<string, object>> pass = dbAccess.ExecuteToDictionary(parameter, ref returnparameter, passwordQuery, ref errorMessage);
                               string passid = pass.FirstOrDefault()["Password"].ToString();
                               item.Add("Password", passid);
                           }
 
-                          item.Add("Profile", profileUserGenaretePositionID);
+                          item.Add("Profile", profileIDs);
                           item.Add("ChangeBy", entityUser.UserName);
 
                           listTmp.Add(item);
@@ -418,11 +417,10 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
           StringBuilder querybuilder = new StringBuilder();
           DataConfigSection dataConfigSection = ConfigurationManager.GetSection("SolreraDataAccess") as DataConfigSection;
           DbAccess dbAccess = new DbAccess(dataConfigSection.DatabaseType, dataConfigSection.Server, dataConfigSection.Database, dataConfigSection.User, dataConfigSection.Password);
-          string currentDate = SoldeVex.PriveBex.Core.Util.DateConverter.Instance.DatetimeToDateStrDB8(DateTime.Now);
+          string currentDate = DateConverter.Instance.DatetimeToDateStrDB8(DateTime.Now);
 
-          string dbtype = dataConfigSection.DatabaseType.ToString();
+          string dbtype = dataConfigSection.DatabaseType;
           string lockdata = " WITH (nolock)";
-          string lockdata2 = " order by Tanggal asc";
           if (dbtype != "SQLServer")
           {
               lockdata = "";
