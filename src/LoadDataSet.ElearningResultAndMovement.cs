@@ -28,7 +28,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             List<WhereClause> lstWhereClause = new List<WhereClause>();
             lstWhereClause = DictionaryData.Instance.GetWhereClauseByString(_params);
             List<WhereClause> lstWhereClauseSUser = new List<WhereClause>();
-            string strUserName = lstWhereClause.Where(x => x.FieldName == "CreateBy").ToList().FirstOrDefault().TargetValue.ToString();
+            string strUserName = lstWhereClause.Where(x => x.FieldName == "CreateBy").FirstOrDefault().TargetValue.ToString();
 
             lstWhereClauseSUser.Add(new WhereClause()
             {
@@ -42,12 +42,12 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             lstWhereClause.Clear();
             lstWhereClause = DictionaryData.Instance.GetWhereClauseByString(_params);
 
-            string ansstrcourse = lstWhereClause.Where(x => x.FieldName == "Course").ToList().FirstOrDefault().TargetValue.ToString();            
-            string ansstrdt = lstWhereClause.Where(x => x.FieldName == "DT").ToList().FirstOrDefault().TargetValue.ToString();            
-            string ansstrobjid = lstWhereClause.Where(x => x.FieldName == "TrainingEvent").ToList().FirstOrDefault().TargetValue.ToString();
+            string ansstrcourse = lstWhereClause.Where(x => x.FieldName == "Course").FirstOrDefault().TargetValue.ToString();            
+            string ansstrdt = lstWhereClause.Where(x => x.FieldName == "DT").FirstOrDefault().TargetValue.ToString();            
+            string ansstrobjid = lstWhereClause.Where(x => x.FieldName == "TrainingEvent").FirstOrDefault().TargetValue.ToString();
             
-            string strTimeStart = lstWhereClause.Where(x => x.FieldName == "StartExam").ToList().FirstOrDefault().TargetValue.ToString();            
-            string strLasSeq = lstWhereClause.Where(x => x.FieldName == "LasSeq").ToList().FirstOrDefault().TargetValue.ToString();
+            string strTimeStart = lstWhereClause.Where(x => x.FieldName == "StartExam").FirstOrDefault().TargetValue.ToString();            
+            string strLasSeq = lstWhereClause.Where(x => x.FieldName == "LasSeq").FirstOrDefault().TargetValue.ToString();
             
             lstWhereClause = lstWhereClause.Where(x => x.FieldName != "EmployeeID").ToList();
             lstWhereClause = lstWhereClause.Where(x => x.FieldName != "DT").ToList();
@@ -196,7 +196,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                     List<Dictionary<string, object>> dtrc = new List<Dictionary<string, object>>();
                     dtrc.Add(listelearning);
 
-                    dataTable.UpdateDataRows = dtrc.ToList();
+                    dataTable.UpdateDataRows = dtrc;
                     dataTable.Save();
                 }
 
@@ -395,7 +395,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                         List<Dictionary<string, object>> dtrc = new List<Dictionary<string, object>>();
                         dtrc.Add(listOMCourseAttendance);
 
-                        dataTable.UpdateDataRows = dtrc.ToList();
+                        dataTable.UpdateDataRows = dtrc;
                         dataTable.Save();
                     }
                 }

@@ -293,7 +293,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 if (ws == null)
                     return store;
                 var workScheduleType = ws["WorkScheduleType"].ToString();
-                var dateSpecified = condition.Where(x => x.FieldName == "StartDate").ToList().FirstOrDefault().TargetValue.ToString();
+                var dateSpecified = condition.Where(x => x.FieldName == "StartDate").FirstOrDefault().TargetValue.ToString();
                 condition.Clear();
                 condition.Add(new WhereClause()
                 {

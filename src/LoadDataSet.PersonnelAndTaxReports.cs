@@ -282,9 +282,9 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             List<WhereClause> wheres = new List<WhereClause>();
             List<Dictionary<string, object>> result = new List<Dictionary<string, object>>();
             wheres = DictionaryData.Instance.GetWhereClauseByString(_params);
-            string wizardFunction = wheres.Where(x => x.FieldName == "WizardFunction").ToList().FirstOrDefault().TargetValue.ToString();
-            string birthDate = wheres.Where(x => x.FieldName == "BirthDate").ToList().FirstOrDefault().TargetValue.ToString();
-            string idCard = wheres.Where(x => x.FieldName == "IDCard").ToList().FirstOrDefault().TargetValue.ToString();
+            string wizardFunction = wheres.Where(x => x.FieldName == "WizardFunction").FirstOrDefault().TargetValue.ToString();
+            string birthDate = wheres.Where(x => x.FieldName == "BirthDate").FirstOrDefault().TargetValue.ToString();
+            string idCard = wheres.Where(x => x.FieldName == "IDCard").FirstOrDefault().TargetValue.ToString();
 
             wheres.Clear();
             wheres.Add(new WhereClause()

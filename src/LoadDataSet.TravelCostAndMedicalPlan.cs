@@ -154,7 +154,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
 
             IEnumerable<Dictionary<string, object>> _empGrade = db.GetDataDictionaryByQuery(_Qry, ref error);
             if (_empGrade.Count() > 0) {
-                Dictionary<string, object> _dataEMPG = _empGrade.ToList().FirstOrDefault();
+                Dictionary<string, object> _dataEMPG = _empGrade.FirstOrDefault();
                 _Qry = @" SELECT  DISTINCT TreatmentType      FROM    dbo.PHRBNMEDTREATPLAF AS p WITH ( NOLOCK )      WHERE (p.CompanyID='*' OR p.CompanyID='" + EscapeSqlLiteral(_dataEMPG["CompanyID"]) + @"')      AND (p.PayType='*' OR p.PayType='" + EscapeSqlLiteral(_dataEMPG["PayrollType"]) + @"')      AND (p.PayArea='*' OR p.PayArea='" + EscapeSqlLiteral(_dataEMPG["PayrollArea"]) + @"')      AND (p.PayClass='*' OR p.PayClass='" + EscapeSqlLiteral(_dataEMPG["PayrollClass"]) + @"')      AND (p.PayGrade='*' OR p.PayGrade='" + EscapeSqlLiteral(_dataEMPG["PayrollGrade"]) + @"')      AND p.StartDate <= '" + EscapeSqlLiteral(values[1]) + @"'      AND p.EndDate >= '" + EscapeSqlLiteral(values[1]) + @"'      GROUP BY TreatmentType ";
                         
                 IEnumerable<Dictionary<string, object>> _plan = db.GetDataDictionaryByQuery(_Qry, ref error);
@@ -199,7 +199,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA {
 
             IEnumerable<Dictionary<string, object>> _empGrade = db.GetDataDictionaryByQuery(_Qry, ref error);
             if (_empGrade.Count() > 0) {
-                Dictionary<string, object> _dataEMPG = _empGrade.ToList().FirstOrDefault();
+                Dictionary<string, object> _dataEMPG = _empGrade.FirstOrDefault();
                 _Qry = @" SELECT  DISTINCT MedicalFamily      FROM    dbo.PHRBNMEDTREATPLAF AS p WITH ( NOLOCK )      WHERE (p.CompanyID='*' OR p.CompanyID='" + EscapeSqlLiteral(_dataEMPG["CompanyID"]) + @"')      AND (p.PayType='*' OR p.PayType='" + EscapeSqlLiteral(_dataEMPG["PayrollType"]) + @"')      AND (p.PayArea='*' OR p.PayArea='" + EscapeSqlLiteral(_dataEMPG["PayrollArea"]) + @"')      AND (p.PayClass='*' OR p.PayClass='" + EscapeSqlLiteral(_dataEMPG["PayrollClass"]) + @"')      AND (p.PayGrade='*' OR p.PayGrade='" + EscapeSqlLiteral(_dataEMPG["PayrollGrade"]) + @"')      AND p.StartDate <= '" + EscapeSqlLiteral(values[1]) + @"'      AND p.EndDate >= '" + EscapeSqlLiteral(values[1]) + @"'      AND p.TreatmentType = '" + EscapeSqlLiteral(values[2]) + @"'      GROUP BY MedicalFamily ";
                         
                 IEnumerable<Dictionary<string, object>> _plan = db.GetDataDictionaryByQuery(_Qry, ref error);
