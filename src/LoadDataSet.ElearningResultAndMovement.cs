@@ -42,9 +42,9 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             lstWhereClause.Clear();
             lstWhereClause = DictionaryData.Instance.GetWhereClauseByString(_params);
 
-            string ansstrcourse = lstWhereClause.Where(x => x.FieldName == "Course").FirstOrDefault().TargetValue.ToString();            
-            string ansstrdt = lstWhereClause.Where(x => x.FieldName == "DT").FirstOrDefault().TargetValue.ToString();            
-            string ansstrobjid = lstWhereClause.Where(x => x.FieldName == "TrainingEvent").FirstOrDefault().TargetValue.ToString();
+            string strCourse = lstWhereClause.Where(x => x.FieldName == "Course").FirstOrDefault().TargetValue.ToString();            
+            string strTrainingType = lstWhereClause.Where(x => x.FieldName == "DT").FirstOrDefault().TargetValue.ToString();            
+            string strTrainingEvent = lstWhereClause.Where(x => x.FieldName == "TrainingEvent").FirstOrDefault().TargetValue.ToString();
             
             string strTimeStart = lstWhereClause.Where(x => x.FieldName == "StartExam").FirstOrDefault().TargetValue.ToString();            
             string strLasSeq = lstWhereClause.Where(x => x.FieldName == "LasSeq").FirstOrDefault().TargetValue.ToString();
@@ -167,7 +167,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 {
                     FieldName = "TrainingType",
                     Operator = WhereClauseOperator.Equal,
-                    TargetValue = ansstrdt
+                    TargetValue = strTrainingType
                 });
                 whereClauseNew.Add(new WhereClause()
                 {
@@ -179,7 +179,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 {
                     FieldName = "TrainingEvent",
                     Operator = WhereClauseOperator.Equal,
-                    TargetValue = ansstrobjid
+                    TargetValue = strTrainingEvent
                 });
 
                 var getData = db.GetData("PHRELERLOG", whereClauseNew);
@@ -212,7 +212,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 {
                     FieldName = "ObjectID",
                     Operator = WhereClauseOperator.Equal,
-                    TargetValue = ansstrobjid
+                    TargetValue = strTrainingEvent
                 });
 
                 whereClauseNew.Add(new WhereClause()
@@ -254,13 +254,13 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                     {
                         FieldName = "ObjectID",
                         Operator = WhereClauseOperator.Equal,
-                        TargetValue = ansstrdt
+                        TargetValue = strTrainingType
                     });
                     lstWhereClause.Add(new WhereClause()
                     {
                         FieldName = "Course",
                         Operator = WhereClauseOperator.Equal,
-                        TargetValue = ansstrcourse
+                        TargetValue = strCourse
                     });
                     lstWhereClause.Add(new WhereClause()
                     {
@@ -302,7 +302,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                             {
                                 FieldName = "ObjectID",
                                 Operator = WhereClauseOperator.Equal,
-                                TargetValue = ansstrdt
+                                TargetValue = strTrainingType
                             });
                             whereClauseNew.Add(new WhereClause()
                             {
@@ -320,7 +320,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                             {
                                 FieldName = "Course",
                                 Operator = WhereClauseOperator.Equal,
-                                TargetValue = ansstrcourse
+                                TargetValue = strCourse
                             });
 
                             var getOMTestResults = db.GetData("PHROM0041", whereClauseNew);
@@ -348,7 +348,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                             {
                                 FieldName = "ObjectID",
                                 Operator = WhereClauseOperator.Equal,
-                                TargetValue = ansstrdt
+                                TargetValue = strTrainingType
                             });
                             whereClauseNew.Add(new WhereClause()
                             {
@@ -366,7 +366,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                             {
                                 FieldName = "Course",
                                 Operator = WhereClauseOperator.Equal,
-                                TargetValue = ansstrcourse
+                                TargetValue = strCourse
                             });
 
                             var getOMTestResults = db.GetData("PHROM0041", whereClauseNew);

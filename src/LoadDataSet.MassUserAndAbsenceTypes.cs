@@ -71,14 +71,14 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 if (result.Count() > 0)
                 {
 
-                    var cc = 0;
+                    var roleCount = 0;
                     var roles = GetData.Instance.GetStoreAuth("PCUSTROLEID", "", splitParam[4], splitParam[5]);
                     foreach (var item in result.AsEnumerable())
                     {
                          var list = roles.AsParallel().Where(p => p.Values.Contains(item["Value2"].ToString())).ToList();
                         if (list.Count() > 0)
                         {
-                            if (cc == 0)
+                            if (roleCount == 0)
                             {
                                 rolesList = item["Value2"].ToString();
                             }
@@ -86,7 +86,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                             {
                                 rolesList = rolesList + "," + item["Value2"].ToString();
                             }
-                            cc++;
+                            roleCount++;
                         }
 
                     }
@@ -152,7 +152,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                 var resultProfile = db.GetData("PCMEPGENPARAM", dbParam);
                 if (resultProfile.Count() > 0)
                 {
-                    var cd = 0;
+                    var profileCount = 0;
                     var getModelProfile = GetData.Instance.GetStoreAuth("PCUSTPROFILEID", "", splitParam[4], splitParam[5]);
                     if (getModelProfile.Count() > 0)
                     {
@@ -161,7 +161,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                             var list = getModelProfile.AsParallel().Where(p => p.Values.Contains(item["Value2"].ToString())).ToList();
                             if (list.Count() > 0)
                             {
-                                if (cd == 0)
+                                if (profileCount == 0)
                                 {
                                     profiles = item["Value2"].ToString();
                                 }
@@ -169,7 +169,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
                                 {
                                     profiles = profiles + "," + item["Value2"].ToString();
                                 }
-                                cd++;
+                                profileCount++;
                             }
 
                         }

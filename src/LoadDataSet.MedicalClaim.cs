@@ -49,7 +49,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             // values for WhereClause objects, which take values as they are.
             string[] _sqlParam = _param.Select(_p => _p.Replace("'", "''")).ToArray();
             Dictionary<string, object> _employeeinfo = GetEmployeeGradeClass(_params).FirstOrDefault();
-            Dictionary<string, object> _employeeintmd = GetEmployeeGradeClassMD(_params).FirstOrDefault();
+            Dictionary<string, object> _employeeinfomd = GetEmployeeGradeClassMD(_params).FirstOrDefault();
             // Only rows with status '01' whose StartDate..EndDate range contains the claim date
             // count. The LEFT JOIN keeps the employee even without a PHRPA0003 row, with null
             // payroll fields. Several PHRPA0003 rows can give several distinct rows, and only the
@@ -268,7 +268,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             string[] _param = _params.Split(',');
             string[] _sqlParam = _param.Select(_p => _p.Replace("'", "''")).ToArray();
             Dictionary<string, object> _employeeinfo = GetEmployeeGradeClass(_params).FirstOrDefault();
-            Dictionary<string, object> _employeeintmd = GetEmployeeGradeClassMD(_params).FirstOrDefault();
+            Dictionary<string, object> _employeeinfomd = GetEmployeeGradeClassMD(_params).FirstOrDefault();
             _query = @" SELECT DISTINCT 
                         md2.CompanyID,
                         md3.PayrollType,
@@ -380,7 +380,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             string[] _param = _params.Split(',');
             string[] _sqlParam = _param.Select(_p => _p.Replace("'", "''")).ToArray();
             Dictionary<string, object> _employeeinfo = GetEmployeeGradeClass(_params).FirstOrDefault();
-            Dictionary<string, object> _employeeintmd = GetEmployeeGradeClassMD(_params).FirstOrDefault();
+            Dictionary<string, object> _employeeinfomd = GetEmployeeGradeClassMD(_params).FirstOrDefault();
             _query = @" SELECT DISTINCT 
                         md2.CompanyID,
                         md3.PayrollType,
@@ -456,7 +456,7 @@ namespace SoldeVex.PriveBex.Implementation.Data.Element.OBDELIA
             string[] _param = _params.Split(',');
             string[] _sqlParam = _param.Select(_p => _p.Replace("'", "''")).ToArray();
             Dictionary<string, object> _employeeinfo = GetEmployeeGradeClass(_params).FirstOrDefault();
-            Dictionary<string, object> _employeeintmd = GetEmployeeGradeClassMD(_params).FirstOrDefault();
+            Dictionary<string, object> _employeeinfomd = GetEmployeeGradeClassMD(_params).FirstOrDefault();
             _query = @" SELECT DISTINCT 
                         md2.CompanyID,
                         md3.PayrollType,
